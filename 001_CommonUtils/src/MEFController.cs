@@ -70,9 +70,9 @@ namespace CommonUtils
                 catalog.Catalogs.Add(new AssemblyCatalog(pathToFreeLangExe));
 			}
 
-			// exports from this library
-            catalog.Catalogs.Add(new AssemblyCatalog(Assembly.GetAssembly(typeof(MEFController))));
-            // exports from current folder (both this app and all the plugins DLLS)
+			// exports from current folder (both this app and all the plugins DLLS); this library
+            // lies in that folder too, so it is not added again: a second catalog of it would
+            // offer its "TextExtractor" export twice.
 
             catalog.Catalogs.Add(new DirectoryCatalog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)));
             // The folder scan loads every DLL beside the program. A DLL that cannot load surfaces

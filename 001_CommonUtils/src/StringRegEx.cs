@@ -7,7 +7,7 @@ namespace CommonUtils
     {
         /// <summary>
         /// Matches a newline together with any carriage returns around it, so \n, \r\n and \n\r
-        /// each become one Environment.NewLine.
+        /// each become one "\r\n", the line end the readers' patterns need on every platform.
         /// </summary>
         static readonly Regex _eol = new Regex(@"[\r]*\n[\r]*", RegexOptions.Compiled);
         public static string FixEoL(this string input)
@@ -15,7 +15,7 @@ namespace CommonUtils
             try
             {
                 // A null input throws inside Replace and is returned unchanged by the catch.
-                return _eol.Replace(input, Environment.NewLine);
+                return _eol.Replace(input, "\r\n");
             }
             catch
             {
