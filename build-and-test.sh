@@ -5,7 +5,7 @@ cd "$(dirname "$0")"
 dotnet build FreeLanguageTranslator.slnx -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 set +e
-MONO_IOMAP=all xvfb-run -a mono "$runner" bin/tests/tests.dll -noshadow -parallel none | tee bin/tests/result.txt
+MONO_IOMAP=all xvfb-run -a mono "$runner" bin/tests/tests.dll -noshadow -appdomains required -parallel none | tee bin/tests/result.txt
 rc=${PIPESTATUS[0]}
 set -e
 # the plain closing line: N passed, N failed

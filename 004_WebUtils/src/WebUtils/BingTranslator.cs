@@ -167,7 +167,7 @@ namespace WebUtils
 		{
 			Console.WriteLine("Time: {0} \n" + _inputStr);
 			string inputStr = _inputStr;
-			var url = "https://api.microsofttranslator.com/v2/Http.svc/Detect?&text=" + HttpUtility.UrlEncode(inputStr);
+			var url = WebLanguageUtils.Properties.Settings.Default.detectUrl + "?&text=" + HttpUtility.UrlEncode(inputStr);
 			var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
 			httpWebRequest.Headers.Add("Authorization", _authToken);
 

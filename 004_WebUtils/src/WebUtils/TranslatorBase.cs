@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Web;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace WebUtils
+{
+    /// <summary>
+    /// Base of the translation providers: the language pair, the request pieces a provider
+    /// overrides, the persisted provider data and the factory that makes a provider.
+    /// </summary>
+    public abstract class TranslatorBase
+    {
+        /// <summary>
+        /// Element names of the persisted client id and secret under the BingTranslator root.
+        /// </summary>
+        protected const string _Key_ClientId = "ClientId";
+        protected const string _Key_ClientSecret = "ClientSecret";
+
+        /// <summary>
+        /// Name of the element GetAvailableLanguagesAsXML adds with the date the list was made.
+        /// </summary>
+        protected const string _defCkField = "ckdate";
+        internal static DateTime _ckDate = DateTime.Today;
+
+        /// <summary>
+        /// The persisted provider data, a file beside this library.
+        /// </summary>
+        internal const string _persistedFileName = "BingTranslator.xml";
+
+        public string FromLang { get; set; }
+        public string ToLang { get; set; }
+        public string SpecialFormat { get; set; }
+        /// <summary>
+        /// The window that asked for the provider.
+        /// </summary>
+        public IWin32Window Owner { get; protected set; }
+
+        /// <summary>
+        /// The raw answer of the last request, read by parseContent.
+        /// </summary>
+        protected string Content { get; set; }
+
+        protected abstract string Url { get; }
+        protected abstract string GetPostData();
+        protected abstract void parseContent();
+
+        public abstract string Translate(string strText, string from = null, string to = null);
+
+        /// <summary>
+        /// Makes the provider for the given languages. Only the web-service provider (Bing, which
+        /// Auto also picks) exists.
+        /// </summary>
+        public static TranslatorBase CreateProvider(IWin32Window owner, TranslatorProvider provider, string from, string to)
+        {
+            switch (provider)
+            {
+                case TranslatorProvider.Auto:
+                case TranslatorProvider.Bing:
+                    TranslatorBase translator = BingTranslator.Create(from, to);
+                    translator.Owner = owner;
+                    return translator;
+                default:
+                    throw new NotSupportedException(EnumHelper.GetDescription(provider));
+            }
+        }
+
+        /// <summary>
+        /// Loads the persisted provider data; without a readable file an empty BingTranslator
+        /// document is returned.
+        /// </summary>
+        public static XmlDocument LoadPersistedData()
+        {
+            XmlDocument doc = new XmlDocument();
+            string file = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), _persistedFileName);
+            try
+            {
+                if (File.Exists(file))
+                {
+                    doc.Load(file);
+                    return doc;
+                }
+            }
+            catch (XmlException)
+            {
+            }
+            doc.LoadXml("<BingTranslator/>");
+            return doc;
+        }
+
+        public static class UrlEncoder
+        {
+            public static string Encode(string text)
+            {
+                return HttpUtility.UrlEncode(text);
+            }
+        }
+    }
+}
