@@ -15,6 +15,11 @@ namespace Tests
     public sealed class StandIns : IDisposable
     {
         public const int TranslatorPort = 18731;
+        public const int SubtitlePort = 18732;
+        /// <summary>
+        /// The subtitle stand-in answers from this folder.
+        /// </summary>
+        public static readonly string SubtitleFolder = Path.Combine(Path.GetTempPath(), "subtitle-standin-" + Guid.NewGuid().ToString("N"));
         private readonly Process[] _processes;
 
         public static string Root
@@ -30,7 +35,9 @@ namespace Tests
 
         public StandIns()
         {
-            _processes = new[] { Start("translator_standin.py", TranslatorPort) };
+            Directory.CreateDirectory(SubtitleFolder);
+            _processes = new[] { Start("translator_standin.py", TranslatorPort), Start("subtitle_standin.py", SubtitlePort, SubtitleFolder) };
+            WebLanguageUtils.Settings.Default["xmlRpcUrl"] = "http://127.0.0.1:" + SubtitlePort + "/";
             string translator = "http://127.0.0.1:" + TranslatorPort;
             var settings = WebLanguageUtils.Properties.Settings.Default;
             settings["tokenUrl"] = translator + "/token";

@@ -230,7 +230,7 @@ namespace SubtitleClient
                 worker.ReportProgress(0, String.Format(Text(17), hashedOK));
 
                 proxy = XmlRpcProxyGen.Create<IOSDb>();
-                proxy.Url = "http://api.opensubtitles.org/xml-rpc";
+                proxy.Url = WebLanguageUtils.Settings.Default.xmlRpcUrl;
                 proxy.KeepAlive = false;
                 if (movieFiles.Count == 0)
                 {
