@@ -147,11 +147,8 @@ namespace WebUtils
             if(this.DesignMode || FindUIMisc()==null)
                     return;
 
-            IntPtr hdc = IntPtr.Zero;
-
-            // if we cannot get a handle, cut short
-            hdc = GetDC(this.Handle);
-            if (hdc == IntPtr.Zero)
+            // if there is no window yet, cut short
+            if (!IsHandleCreated)
                 return;
 
             // delcare graphics object at this scope so it can be disposed
@@ -160,7 +157,8 @@ namespace WebUtils
             try
             {
                 // create a graphics instance so we can use high level functions
-                graphics = Graphics.FromHdc(hdc);
+                // Graphics of the window itself, where user32's GetDC is not to be had (Mono).
+                graphics = Graphics.FromHwnd(this.Handle);
                 if (graphics == null)
                     return;
 
@@ -175,9 +173,6 @@ namespace WebUtils
                 {
                     graphics.Dispose();
                 }
-
-                // make sure we always release the device context
-                ReleaseDC(this.Handle, hdc);
             }
         }
 
