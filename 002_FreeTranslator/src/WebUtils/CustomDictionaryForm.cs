@@ -84,7 +84,7 @@ namespace WebUtils
         }
         private void _btnReverseTranslate_Click(object sender, EventArgs e)
         {
-            var prov = TranslatorBase.CreateProvider(this, TranslatorProvider.WebReference, _to.Key, _from.Key);
+            var prov = TranslatorBase.CreateProvider(this, TranslatorProvider.Bing, _to.Key, _from.Key);
             string desired = prov.Translate(_txtTranslated.Text, null, null).Trim();
         }
         private void _btnAddTranslation_Click(object sender, EventArgs e)

@@ -22,6 +22,7 @@ namespace WebUtils
             this._lblTo = new System.Windows.Forms.ToolStripLabel();
             this._cbxTo = new System.Windows.Forms.ToolStripComboBox();
             this._btnTranslate = new System.Windows.Forms.ToolStripButton();
+            this._btnDictionary = new System.Windows.Forms.ToolStripButton();
             this._ckbCalcAccuracy = new System.Windows.Forms.CheckBox();
             this._splitContainer = new System.Windows.Forms.SplitContainer();
             this._rtbSource = new WebUtils.CustomRichTextBox();
@@ -46,6 +47,7 @@ namespace WebUtils
             this._lblTo,
             this._cbxTo,
             this._btnTranslate,
+            this._btnDictionary,
             new System.Windows.Forms.ToolStripControlHost(this._ckbCalcAccuracy)});
             this._toolStrip.Name = "_toolStrip";
             this._btnOpen.Text = "&Open...";
@@ -61,6 +63,9 @@ namespace WebUtils
             this._btnTranslate.Text = "&Translate";
             this._btnTranslate.Name = "_btnTranslate";
             this._btnTranslate.Click += new System.EventHandler(this._btnTranslate_Click);
+            this._btnDictionary.Text = "&Dictionary...";
+            this._btnDictionary.Name = "_btnDictionary";
+            this._btnDictionary.Click += new System.EventHandler(this._btnDictionary_Click);
             this._ckbCalcAccuracy.Text = "Calculate accuracy";
             this._ckbCalcAccuracy.Name = "_ckbCalcAccuracy";
             this._ckbCalcAccuracy.AutoSize = true;
@@ -113,6 +118,7 @@ namespace WebUtils
         private System.Windows.Forms.ToolStripLabel _lblTo;
         internal System.Windows.Forms.ToolStripComboBox _cbxTo;
         internal System.Windows.Forms.ToolStripButton _btnTranslate;
+        internal System.Windows.Forms.ToolStripButton _btnDictionary;
         internal System.Windows.Forms.CheckBox _ckbCalcAccuracy;
         private System.Windows.Forms.SplitContainer _splitContainer;
         internal WebUtils.CustomRichTextBox _rtbSource;

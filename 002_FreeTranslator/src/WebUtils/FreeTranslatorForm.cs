@@ -30,6 +30,12 @@ namespace WebUtils
 
         internal static readonly string _dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "FreeLanguageTranslator");
         private static readonly string _fileDataLoc = Path.Combine(_dataFolder, "FreeTranslator.xml");
+        /// <summary>
+        /// The custom dictionary file, loaded when the window opens and saved by the dictionary
+        /// window when it closes.
+        /// </summary>
+        internal static readonly string _fileDictLoc = Path.Combine(_dataFolder, "CustomDictionary.xml");
+        internal CustomDict _dataset = new CustomDict();
 
         private ITextImport _importer;
         private bool _translating;
@@ -48,10 +54,62 @@ namespace WebUtils
                 .Select(p => string.Format("{0}({1})|{1}", p.Metadata.Description, p.Metadata.FileExtension))
                 .Concat(new[] { "All files|*.*" }));
             LoadLanguages();
+            LoadDictionary();
             if (!string.IsNullOrEmpty(fileName))
             {
                 Shown += (s, e) => ImportTextFromFile(fileName);
             }
+        }
+
+        public CustomDict CustomDictDataset
+        {
+            get { return _dataset; }
+        }
+
+        private void LoadDictionary()
+        {
+            try
+            {
+                Directory.CreateDirectory(_dataFolder);
+                if (File.Exists(_fileDictLoc))
+                {
+                    _dataset.ReadXml(_fileDictLoc);
+                }
+                TranslatorBase.RestoreDataSet(_dataset);
+            }
+            catch (Exception ex)
+            {
+                _lblStatus.Text = ex.Message;
+            }
+        }
+
+        /// <summary>
+        /// Opens the dictionary window, owned by this one, on the selected translated text.
+        /// </summary>
+        private void _btnDictionary_Click(object sender, EventArgs e)
+        {
+            new CustomDictionaryForm(_rtbTranslation.SelectedText).Show(this);
+        }
+
+        /// <summary>
+        /// Replaces each text the dictionary corrects for this From/To pair by its correction,
+        /// longer texts first, matching case or not as each correction says.
+        /// </summary>
+        internal string ApplyCorrections(string text)
+        {
+            var corrections = _dataset.Links.Select(string.Format("From = '{0}' and To = '{1}'", FromLanguage.Key, ToLanguage_.Key))
+                .Select(link => new
+                {
+                    original = (string)link.GetParentRow("Links_RepositorySource")["Text"],
+                    correction = (string)link.GetParentRow("Repository_LinksDestination")["Text"],
+                    caseSensitive = (bool)link["CaseSensitive"]
+                })
+                .OrderByDescending(c => c.original.Length);
+            foreach (var c in corrections)
+            {
+                text = text.ReplaceWords(c.original, c.correction, c.caseSensitive);
+            }
+            return text;
         }
 
         /// <summary>
@@ -216,7 +274,7 @@ namespace WebUtils
                     IList<string[]> fragments = manipulation.GetSplitedText(source);
                     var texts = fragments.Select(f => f[1].TrimEnd('\r', '\n')).ToArray();
                     int[] toTranslate = Enumerable.Range(0, texts.Length).Where(i => texts[i].IndexOf(MEFRepository._strWebSite, StringComparison.InvariantCultureIgnoreCase) < 0).ToArray();
-                    string[] results = provider.TranslateArray(toTranslate.Select(i => manipulation.PreTranslation(texts[i])).ToArray(), FromLanguage.Key, ToLanguage_.Key);
+                    string[] results = provider.TranslateArray(toTranslate.Select(i => manipulation.PreTranslation(texts[i])).ToArray(), FromLanguage.Key, ToLanguage_.Key).Select(ApplyCorrections).ToArray();
                     string logo = string.Format(manipulation.LogoFormat, FromLanguage.Value, ToLanguage_.Value, MEFRepository._strWebSite);
                     var output = new StringBuilder(source.Length * 2);
                     for (int i = 0, next = 0; i < fragments.Count; i++)
@@ -233,7 +291,7 @@ namespace WebUtils
                 }
                 else
                 {
-                    translated = provider.Translate(source, FromLanguage.Key, ToLanguage_.Key);
+                    translated = ApplyCorrections(provider.Translate(source, FromLanguage.Key, ToLanguage_.Key));
                     if (_ckbCalcAccuracy.Checked)
                     {
                         back = provider.Translate(translated, ToLanguage_.Key, FromLanguage.Key);

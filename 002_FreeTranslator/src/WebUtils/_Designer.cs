@@ -187,6 +187,7 @@ namespace WebUtils {
     		// 
     		// _dataGridViewTranslation
     		// 
+    		this._dataGridViewTranslation.AllowUserToAddRows=false;
     		this._dataGridViewTranslation.AutoSizeColumnsMode=DataGridViewAutoSizeColumnsMode.DisplayedCells;
     		this._dataGridViewTranslation.ColumnHeadersHeightSizeMode=DataGridViewColumnHeadersHeightSizeMode.AutoSize;
     		this._dataGridViewTranslation.Dock=DockStyle.Fill;
@@ -234,6 +235,7 @@ namespace WebUtils {
     		// 
     		// _dataGridViewReverseTranslation
     		// 
+    		this._dataGridViewReverseTranslation.AllowUserToAddRows=false;
     		this._dataGridViewReverseTranslation.AutoSizeColumnsMode=DataGridViewAutoSizeColumnsMode.AllCells;
     		this._dataGridViewReverseTranslation.ColumnHeadersHeightSizeMode=DataGridViewColumnHeadersHeightSizeMode.AutoSize;
     		this._dataGridViewReverseTranslation.Dock=DockStyle.Fill;

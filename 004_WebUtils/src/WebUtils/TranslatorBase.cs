@@ -1,5 +1,7 @@
 using System;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Windows.Forms;
@@ -88,6 +90,38 @@ namespace WebUtils
             }
             doc.LoadXml("<BingTranslator/>");
             return doc;
+        }
+
+        /// <summary>
+        /// Before saving: drops the parent rows no relation uses any more (texts no correction
+        /// refers to) and accepts the changes.
+        /// </summary>
+        public static void ShrinkDataSet(DataSet dataSet)
+        {
+            foreach (DataTable table in dataSet.Tables)
+            {
+                if (table.ChildRelations.Count == 0)
+                    continue;
+                foreach (DataRow row in table.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && table.ChildRelations.Cast<DataRelation>().All(rel => r.GetChildRows(rel).Length == 0)).ToList())
+                    row.Delete();
+            }
+            dataSet.AcceptChanges();
+        }
+
+        /// <summary>
+        /// After saving or loading: every auto-numbered column goes on after its largest key, so a
+        /// new row never takes a key that is already saved.
+        /// </summary>
+        public static void RestoreDataSet(DataSet dataSet)
+        {
+            foreach (DataTable table in dataSet.Tables)
+            {
+                foreach (DataColumn column in table.Columns.Cast<DataColumn>().Where(c => c.AutoIncrement))
+                {
+                    long max = table.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && r[column] != DBNull.Value).Select(r => Convert.ToInt64(r[column])).DefaultIfEmpty(column.AutoIncrementSeed - column.AutoIncrementStep).Max();
+                    column.AutoIncrementSeed = max + column.AutoIncrementStep;
+                }
+            }
         }
 
         public static class UrlEncoder
