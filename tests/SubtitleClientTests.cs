@@ -114,5 +114,24 @@ namespace Tests
             again.newFolder(folder, "{0} movie");
             Assert.Equal(Path.Combine(folder, "film movie", "film.avi"), again.filename);
         }
+
+        [Fact]
+        public void WindowSwitchesReachTheirOptions()
+        {
+            string folder = NewFolder();
+            Movie(folder, "top.avi", 21);
+            File.WriteAllText(Path.Combine(folder, "top.srt"), "mine");
+            Movie(Path.Combine(folder, "inner"), "deep.avi", 22);
+            Client.movieFormats = new[] { "avi" };
+            // without -sub the subfolder is not searched; -r leaves the movie that has a subtitle
+            Assert.StartsWith("No movie to search subtitles for in", Download(folder, "en", "-r").Error.Message);
+            // -sub searches it, and -n moves its movie into a folder of its own
+            var done = Download(folder, "en", "-r", "-sub", "-n");
+            Assert.Null(done.Error);
+            Assert.Equal(1, done.Result);
+            Assert.True(File.Exists(Path.Combine(folder, "deep", "deep.avi")));
+            Assert.True(File.Exists(Path.Combine(folder, "deep", "deep.srt")));
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(folder, "top.srt")));
+        }
     }
 }

@@ -38,7 +38,7 @@ namespace Tests
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                 if (box != null)
                 {
                     text = box.Text;

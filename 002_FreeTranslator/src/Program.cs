@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -8,7 +9,7 @@ namespace WebUtils
 {
     /// <summary>
     /// The start. With no argument the translator window opens; with a file, the window with
-    /// that file imported. "/i" and "/u" (run by the installer) register and remove the shell
+    /// that file imported; with a movie file or a folder, the get-subtitles window on it. "/i" and "/u" (run by the installer) register and remove the shell
     /// verbs of every plug-in and of folders.
     /// </summary>
     static class Program
@@ -22,7 +23,17 @@ namespace WebUtils
             }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new FreeTranslatorForm(args.Length > 0 ? args[0] : null));
+            string path = args.Length > 0 ? args[0] : null;
+            if (path != null && (Directory.Exists(path) || FreeTranslatorForm.AllMoviesExtensions.Contains(Path.GetExtension(path), StringComparer.OrdinalIgnoreCase)))
+            {
+                var form = new GetMySubtitle.GetMySubtitleForm(path);
+                form._txtLocation.Text = path;
+                Application.Run(form);
+            }
+            else
+            {
+                Application.Run(new FreeTranslatorForm(path));
+            }
             return 0;
         }
 

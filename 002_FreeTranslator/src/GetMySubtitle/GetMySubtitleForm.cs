@@ -331,8 +331,8 @@ namespace GetMySubtitle
             // RunWorkerCompleted re-enables the rest.
             _tableLayoutPanel.Controls.OfType<Control>().ToList().ForEach(c => c.Enabled = ((c == _buttonGetSubTitle) || (c == _buttonExit)));
             _buttonGetSubTitle.Text = "&Cancel";
-            // Argument order: location, comma-joined two-letter codes, then optional switches.
-            // Example: "C:\v", "en,fr", "/newonly", "/subfolders".
+            // Argument order: location, comma-joined two-letter codes, then optional switches, the
+            // ones Client.Main_old reads. Example: "C:\v", "en,fr", "-r", "-sub".
             List<string> args = new List<string>(6);
             args.Add(_txtLocation.Text);
             var ll = _checkedListBox.CheckedItems.OfType<langMap>().Select(x => x.twoLetter);
@@ -341,7 +341,7 @@ namespace GetMySubtitle
 
             if (_checkBoxNewOnly.Checked)
             {
-                args.Add("/newonly");
+                args.Add("-r");
             }
             if (_checkBoxRename.Checked)
             {
@@ -349,11 +349,11 @@ namespace GetMySubtitle
             }
             if (_checkBoxFolders.Checked)
             {
-                args.Add("/folders");
+                args.Add("-n");
             }
             if (_checkBoxSubfolders.Checked)
             {
-                args.Add("/subfolders");
+                args.Add("-sub");
             }
             var arglist = args.ToArray();
             if (Client.movieFormats == null)
@@ -602,6 +602,10 @@ namespace GetMySubtitle
             // The quoted path is opened through the shell, so the file's associated player handles
             // it, with the video's folder as working directory.
             ProcessStartInfo psi = new ProcessStartInfo(string.Format("\"{0}\"", file));
+            // Mono's shell execute does not reach the system's opener for a document, so there the
+            // opener, xdg-open, is named with the quoted path as its argument.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                psi = new ProcessStartInfo("xdg-open", psi.FileName);
             psi.WorkingDirectory = Path.GetDirectoryName(file);
             psi.UseShellExecute = true;
             // Start the process.

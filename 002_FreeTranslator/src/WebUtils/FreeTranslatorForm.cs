@@ -216,14 +216,14 @@ namespace WebUtils
         {
             try
             {
-                var plugIn = PlugInImportController.TextProviders.FirstOrDefault(p => !p.Metadata.IsMovie && p.Metadata.FileExtension
-                    .Split(';').Any(pattern => Regex.IsMatch(Path.GetFileName(path), "^" + Regex.Escape(pattern.Trim()).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase)));
+                var plugIn = PlugInFor(path);
                 string text;
                 Encoding encoding;
                 if (plugIn != null)
                 {
+                    // a movie's plug-in hands back its subtitle's path, whose plug-in splits it
                     text = plugIn.Value.GetAllTextFromFile(ref path, out encoding);
-                    _importer = plugIn.Value;
+                    _importer = (PlugInFor(path) ?? plugIn).Value;
                 }
                 else
                 {
@@ -241,6 +241,12 @@ namespace WebUtils
                 MessageBox.Show(this, ex.Message, "Can't import the file", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
+        }
+
+        private Lazy<ITextImport, ITextImportMetaData> PlugInFor(string path)
+        {
+            return PlugInImportController.TextProviders.FirstOrDefault(p => p.Metadata.FileExtension.Split(';')
+                .Any(pattern => Regex.IsMatch(Path.GetFileName(path), "^" + Regex.Escape(pattern.Trim()).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase)));
         }
 
         private void _btnOpen_Click(object sender, EventArgs e)

@@ -504,8 +504,8 @@ namespace SubtitleClient
                     else
                     {
                         FindSubtitles(
-                            inputFile, destination, ToTwoLetterCodes(preselect), true, forceOverwrite,
-                            removeSource, replaceOld, newFolder, includeSubFolder, keepExisting, exactFileNamesOnly,
+                            inputFile, destination, ToTwoLetterCodes(preselect), true,
+                            removeSource, replaceOld, exactFileNamesOnly, newFolder, includeSubFolder, keepExisting, exactFileNamesOnly,
                             worker, e);
 
                         Trace.Flush();
