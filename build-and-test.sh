@@ -4,11 +4,12 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build FreeLanguageTranslator.slnx -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
-# the tests keep the program's user data and Mono's registry in a folder of their own
-export XDG_CONFIG_HOME="$PWD/bin/tests/home/config" XDG_DATA_HOME="$PWD/bin/tests/home/data" MONO_REGISTRY_PATH="$PWD/bin/tests/home/registry"
+# the tests keep the program's user data and Mono's registry in a home of their own
 rm -rf bin/tests/home
+mkdir -p bin/tests/home
+export HOME="$PWD/bin/tests/home" MONO_REGISTRY_PATH="$PWD/bin/tests/home/registry"
 set +e
-MONO_IOMAP=all xvfb-run -a mono "$runner" bin/tests/tests.dll -noshadow -appdomains required -parallel none | tee bin/tests/result.txt
+MONO_IOMAP=all xvfb-run -a mono "$runner" bin/tests/tests.dll -noshadow -appdomains denied -parallel none | tee bin/tests/result.txt
 rc=${PIPESTATUS[0]}
 set -e
 # the plain closing line: N passed, N failed

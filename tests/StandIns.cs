@@ -26,7 +26,7 @@ namespace Tests
         {
             get
             {
-                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                string dir = Path.GetDirectoryName(typeof(StandIns).Assembly.Location);
                 while (!Directory.Exists(Path.Combine(dir, "stubs")))
                     dir = Path.GetDirectoryName(dir.TrimEnd('/'));
                 return dir;

@@ -73,7 +73,7 @@ namespace WebUtils
                         // Group 1 is the text between two &quot; entities. It must be followed,
                         // within one or two characters, by LanguageTranslator, optional
                         // whitespace, any one character, and exe or zip.
-                        var _retVal = _strSrc.Match(@"&quot;([^&quot;]*)&quot;.{1,2}LanguageTranslator\s*.(exe|zip)", "1", RegexOptions.Multiline);
+                        var _retVal = _strSrc.Match(@"&quot;(.*?)&quot;.{1,2}LanguageTranslator\s*.(exe|zip)", "1", RegexOptions.Multiline);
                         // An update is still reported without a link, and downloadUrl stays the
                         // update page URL.
                         if (string.IsNullOrEmpty(_retVal))
@@ -82,7 +82,7 @@ namespace WebUtils
                         // The first link is fetched and searched with the same pattern. If that
                         // finds nothing, downloadUrl keeps the first link.
                         _strSrc = _webClient.DownloadString(downloadUrl);
-                        _retVal = _strSrc.Match(@"&quot;([^&quot;]*)&quot;.{1,2}LanguageTranslator\s*.(exe|zip)", "1", RegexOptions.Multiline);
+                        _retVal = _strSrc.Match(@"&quot;(.*?)&quot;.{1,2}LanguageTranslator\s*.(exe|zip)", "1", RegexOptions.Multiline);
                         if (string.IsNullOrEmpty(_retVal))
                             return true;
                         downloadUrl = _retVal;
