@@ -11,23 +11,18 @@ namespace Tests
     [Collection("stand-ins")]
     public class DictionaryTests
     {
-        static T Find<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true).Single();
-        }
-
         static void Add(Form dictionary, string translated, string corrected)
         {
-            Find<TextBox>(dictionary, "_txtTranslated").Text = translated;
-            Find<TextBox>(dictionary, "_txtCorrected").Text = corrected;
-            Find<Button>(dictionary, "_btnAddTranslation").PerformClick();
+            TranslatorWindowTests.Find<TextBox>(dictionary, "_txtTranslated").Text = translated;
+            TranslatorWindowTests.Find<TextBox>(dictionary, "_txtCorrected").Text = corrected;
+            TranslatorWindowTests.Find<Button>(dictionary, "_btnAddTranslation").PerformClick();
         }
 
         static DataGridView Tab(Form dictionary, int index, string grid)
         {
-            Find<TabControl>(dictionary, "_tabPageTranslation").SelectedIndex = index;
+            TranslatorWindowTests.Find<TabControl>(dictionary, "_tabPageTranslation").SelectedIndex = index;
             Application.DoEvents();
-            return Find<DataGridView>(dictionary, grid);
+            return TranslatorWindowTests.Find<DataGridView>(dictionary, grid);
         }
 
         static string[] Rows(DataGridView grid)
@@ -51,7 +46,7 @@ namespace Tests
                 form._btnDictionary.PerformClick();
                 Application.DoEvents();
                 Form dictionary = form.OwnedForms.Single();
-                Assert.Equal("mundo", Find<TextBox>(dictionary, "_txtTranslated").Text);
+                Assert.Equal("mundo", TranslatorWindowTests.Find<TextBox>(dictionary, "_txtTranslated").Text);
                 Assert.False(form._btnTranslate.Enabled);
 
                 Add(dictionary, "mundo", "tierra");
@@ -59,7 +54,7 @@ namespace Tests
                 Add(dictionary, "", "nada");
                 Assert.Equal(new[] { "mundo>tierra", "el casa>la casa" }, Rows(Tab(dictionary, 1, "_dataGridViewTranslation")).OrderByDescending(r => r.Length).Reverse().ToArray());
                 Assert.Equal(2, Rows(Tab(dictionary, 2, "_dataGridViewReverseTranslation")).Length);
-                Assert.Contains("tierra>mundo", Rows(Find<DataGridView>(dictionary, "_dataGridViewReverseTranslation")));
+                Assert.Contains("tierra>mundo", Rows(TranslatorWindowTests.Find<DataGridView>(dictionary, "_dataGridViewReverseTranslation")));
 
                 // a text already in a correction asks first
                 Tab(dictionary, 0, "_dataGridViewTranslation");
@@ -67,7 +62,7 @@ namespace Tests
 
                 DataGridView grid = Tab(dictionary, 1, "_dataGridViewTranslation");
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Original"].Value == "el casa").Cells["Original"];
-                Find<Button>(dictionary, "_btnDelete").PerformClick();
+                TranslatorWindowTests.Find<Button>(dictionary, "_btnDelete").PerformClick();
                 Assert.Equal(new[] { "mundo>tierra", "tierra>planeta" }, Rows(Tab(dictionary, 1, "_dataGridViewTranslation")).OrderBy(r => r).ToArray());
                 dictionary.Close();
                 Application.DoEvents();

@@ -17,14 +17,9 @@ namespace Tests
     [Collection("stand-ins")]
     public class GetSubtitleWindowTests
     {
-        static T Find<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true).Single();
-        }
-
         static string Status(Form form)
         {
-            return Find<StatusStrip>(form, "_statusStrip").Items[0].Text;
+            return TranslatorWindowTests.Find<StatusStrip>(form, "_statusStrip").Items[0].Text;
         }
 
         static void Languages(params string[] codes)
@@ -53,7 +48,7 @@ namespace Tests
             {
                 var watch = Stopwatch.StartNew();
                 Application.DoEvents();
-                while (Find<Button>(form, "_buttonGetSubTitle").Text != "&Get Subtitle(s)" && watch.Elapsed.TotalSeconds < 60)
+                while (TranslatorWindowTests.Find<Button>(form, "_buttonGetSubTitle").Text != "&Get Subtitle(s)" && watch.Elapsed.TotalSeconds < 60)
                 {
                     Application.DoEvents();
                     Thread.Sleep(20);
@@ -85,12 +80,12 @@ namespace Tests
                 string log = Path.Combine(folder, "opened.log");
                 Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
                 Environment.SetEnvironmentVariable("PATH", Path.Combine(StandIns.Root, "stubs") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-                Find<Button>(form, "_btnPlay").PerformClick();
+                TranslatorWindowTests.Find<Button>(form, "_btnPlay").PerformClick();
                 for (int i = 0; i < 100 && !File.Exists(log); i++)
                     Thread.Sleep(50);
                 Assert.Equal(movie, File.ReadAllText(log).Trim());
 
-                Find<Button>(form, "_buttonTranslate").PerformClick();
+                TranslatorWindowTests.Find<Button>(form, "_buttonTranslate").PerformClick();
                 FreeTranslatorForm translator = Application.OpenForms.OfType<FreeTranslatorForm>().Single();
                 Assert.Contains("Hello film.avi", translator._rtbSource.Text);
                 Assert.Equal(Path.Combine(folder, "film.srt"), translator._lblStatus.Text);
@@ -110,7 +105,7 @@ namespace Tests
             WebUtils.Properties.Settings.Default.NewFiles = true;
             using (var form = Open(folder))
             {
-                Assert.True(Find<CheckBox>(form, "_checkBoxSubfolders").Checked);
+                Assert.True(TranslatorWindowTests.Find<CheckBox>(form, "_checkBoxSubfolders").Checked);
                 Assert.Null(WaitForDownload(form));
                 Assert.Equal("Downloaded 1 files, last:" + Path.Combine(folder, "inner", "new.srt"), Status(form));
                 Assert.Equal("mine", File.ReadAllText(Path.Combine(folder, "old.srt")));
@@ -128,7 +123,7 @@ namespace Tests
             Assert.Equal("No target selected", TranslatorWindowTests.Dismissed(() => form = Open(Path.Combine(NewFolder(), "missing.avi"))));
             using (form)
             {
-                var list = Find<CheckedListBox>(form, "_checkedListBox");
+                var list = TranslatorWindowTests.Find<CheckedListBox>(form, "_checkedListBox");
                 foreach (int i in list.CheckedIndices.Cast<int>().ToList())
                     list.SetItemChecked(i, false);
                 Assert.Equal("No languages were selected", TranslatorWindowTests.Dismissed(() => form._buttonGetSubTitle_Click(null, null)));
@@ -144,11 +139,11 @@ namespace Tests
             using (var form = Open(folder))
             {
                 Assert.Equal("Error getting the subtitles", WaitForDownload(form));
-                var list = Find<CheckedListBox>(form, "_checkedListBox");
+                var list = TranslatorWindowTests.Find<CheckedListBox>(form, "_checkedListBox");
                 Assert.Equal(new[] { "fr" }, list.CheckedItems.Cast<SubtitleClient.langMap>().Select(l => l.twoLetter));
                 list.SetItemChecked(list.Items.Cast<SubtitleClient.langMap>().ToList().FindIndex(l => l.twoLetter == "de"), true);
-                Find<CheckBox>(form, "_checkBoxFolders").Checked = true;
-                Find<RadioButton>(form, "_radioButtonExact").Checked = false;
+                TranslatorWindowTests.Find<CheckBox>(form, "_checkBoxFolders").Checked = true;
+                TranslatorWindowTests.Find<RadioButton>(form, "_radioButtonExact").Checked = false;
                 form.Close();
             }
             var settings = WebUtils.Properties.Settings.Default;
@@ -157,8 +152,8 @@ namespace Tests
             using (var form = Open(folder))
             {
                 WaitForDownload(form);
-                Assert.True(Find<CheckBox>(form, "_checkBoxFolders").Checked);
-                Assert.Equal(2, Find<CheckedListBox>(form, "_checkedListBox").CheckedItems.Count);
+                Assert.True(TranslatorWindowTests.Find<CheckBox>(form, "_checkBoxFolders").Checked);
+                Assert.Equal(2, TranslatorWindowTests.Find<CheckedListBox>(form, "_checkedListBox").CheckedItems.Count);
                 form.Close();
             }
             settings.CreateFolders = false;

@@ -24,6 +24,11 @@ namespace Tests
             return form;
         }
 
+        internal static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
         internal static void Choose(ToolStripComboBox box, string code)
         {
             box.SelectedIndex = ((List<KeyValuePair<string, string>>)box.ComboBox.DataSource).FindIndex(l => l.Key == code);
