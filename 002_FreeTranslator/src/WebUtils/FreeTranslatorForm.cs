@@ -97,7 +97,7 @@ namespace WebUtils
         /// </summary>
         internal string ApplyCorrections(string text)
         {
-            var corrections = _dataset.Links.Select(string.Format("From = '{0}' and To = '{1}'", FromLanguage.Key, ToLanguage_.Key))
+            var corrections = _dataset.Links.Select(string.Format("From = '{0}' and To = '{1}'", FromPair.Key, ToPair.Key))
                 .Select(link => new
                 {
                     original = (string)link.GetParentRow("Links_RepositorySource")["Text"],
@@ -189,7 +189,7 @@ namespace WebUtils
         {
             try
             {
-                SaveData(new PersistedData { from = FromLanguage.Key, to = ToLanguage_.Key });
+                SaveData(new PersistedData { from = FromPair.Key, to = ToPair.Key });
             }
             catch (Exception ex)
             {
@@ -198,12 +198,12 @@ namespace WebUtils
             base.OnFormClosed(e);
         }
 
-        private KeyValuePair<string, string> FromLanguage
+        private KeyValuePair<string, string> FromPair
         {
             get { return (KeyValuePair<string, string>)_cbxFrom.SelectedItem; }
         }
 
-        private KeyValuePair<string, string> ToLanguage_
+        private KeyValuePair<string, string> ToPair
         {
             get { return (KeyValuePair<string, string>)_cbxTo.SelectedItem; }
         }
@@ -272,7 +272,7 @@ namespace WebUtils
             Cursor = Cursors.WaitCursor;
             try
             {
-                var provider = (BingTranslator)TranslatorBase.CreateProvider(this, TranslatorProvider.Bing, FromLanguage.Key, ToLanguage_.Key);
+                var provider = (BingTranslator)TranslatorBase.CreateProvider(this, TranslatorProvider.Bing, FromPair.Key, ToPair.Key);
                 var manipulation = _importer as ITextManipulation;
                 string source = _rtbSource.Text, translated, back = null;
                 if (manipulation != null)
@@ -280,8 +280,8 @@ namespace WebUtils
                     IList<string[]> fragments = manipulation.GetSplitedText(source);
                     var texts = fragments.Select(f => f[1].TrimEnd('\r', '\n')).ToArray();
                     int[] toTranslate = Enumerable.Range(0, texts.Length).Where(i => texts[i].IndexOf(MEFRepository._strWebSite, StringComparison.InvariantCultureIgnoreCase) < 0).ToArray();
-                    string[] results = provider.TranslateArray(toTranslate.Select(i => manipulation.PreTranslation(texts[i])).ToArray(), FromLanguage.Key, ToLanguage_.Key).Select(ApplyCorrections).ToArray();
-                    string logo = string.Format(manipulation.LogoFormat, FromLanguage.Value, ToLanguage_.Value, MEFRepository._strWebSite);
+                    string[] results = provider.TranslateArray(toTranslate.Select(i => manipulation.PreTranslation(texts[i])).ToArray(), FromPair.Key, ToPair.Key).Select(ApplyCorrections).ToArray();
+                    string logo = string.Format(manipulation.LogoFormat, FromPair.Value, ToPair.Value, MEFRepository._strWebSite);
                     var output = new StringBuilder(source.Length * 2);
                     for (int i = 0, next = 0; i < fragments.Count; i++)
                     {
@@ -292,20 +292,20 @@ namespace WebUtils
                     if (_ckbCalcAccuracy.Checked)
                     {
                         source = string.Join("\r\n", toTranslate.Select(i => texts[i]));
-                        back = string.Join("\r\n", provider.TranslateArray(results, ToLanguage_.Key, FromLanguage.Key).Select(FromMarkup));
+                        back = string.Join("\r\n", provider.TranslateArray(results, ToPair.Key, FromPair.Key).Select(FromMarkup));
                     }
                 }
                 else
                 {
-                    translated = ApplyCorrections(provider.Translate(source, FromLanguage.Key, ToLanguage_.Key));
+                    translated = ApplyCorrections(provider.Translate(source, FromPair.Key, ToPair.Key));
                     if (_ckbCalcAccuracy.Checked)
                     {
-                        back = provider.Translate(translated, ToLanguage_.Key, FromLanguage.Key);
+                        back = provider.Translate(translated, ToPair.Key, FromPair.Key);
                     }
                 }
                 _rtbTranslation.Text = translated;
                 _lblAccuracy.Text = back == null ? string.Empty : string.Format("Accuracy: {0}%", Accuracy(source, back));
-                _lblStatus.Text = string.Format("Translated from {0} to {1}", FromLanguage.Value, ToLanguage_.Value);
+                _lblStatus.Text = string.Format("Translated from {0} to {1}", FromPair.Value, ToPair.Value);
             }
             catch (Exception ex)
             {
@@ -380,7 +380,7 @@ namespace WebUtils
 
         public string ToLanguage
         {
-            get { return _cbxTo.SelectedItem == null ? string.Empty : ToLanguage_.Value; }
+            get { return _cbxTo.SelectedItem == null ? string.Empty : ToPair.Value; }
         }
 
         public bool IsReady
