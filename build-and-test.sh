@@ -9,7 +9,7 @@ rm -rf bin/tests/home
 mkdir -p bin/tests/home
 export HOME="$PWD/bin/tests/home" MONO_REGISTRY_PATH="$PWD/bin/tests/home/registry"
 set +e
-MONO_IOMAP=all xvfb-run -a mono "$runner" bin/tests/tests.dll -noshadow -appdomains denied -parallel none | tee bin/tests/result.txt
+MONO_IOMAP=all timeout 1200 xvfb-run -a mono "$runner" bin/tests/tests.dll -noshadow -appdomains denied -parallel none | tee bin/tests/result.txt
 rc=${PIPESTATUS[0]}
 set -e
 # the plain closing line: N passed, N failed

@@ -17,11 +17,6 @@ namespace WebUtils
             _content = content ?? string.Empty;
         }
 
-        public string Content
-        {
-            get { return _content; }
-        }
-
         /// <summary>
         /// The text between the first start and the next end after it. An empty start means from
         /// the beginning, an empty end up to the end; a missing delimiter gives an empty string.
