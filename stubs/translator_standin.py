@@ -63,6 +63,9 @@ def local(tag):
 
 
 class Handler(BaseHTTPRequestHandler):
+    # HTTP/1.1 with kept-alive connections, as the service answers
+    protocol_version = 'HTTP/1.1'
+
     def log_message(self, *args):
         pass
 

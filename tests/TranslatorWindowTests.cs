@@ -83,6 +83,28 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Each click makes two service calls from the window's thread; under Mono a call stalled
+        /// until it timed out whenever it left the thread's synchronization context in place.
+        /// </summary>
+        [Fact]
+        public void EveryTranslationFromTheWindowComesBack()
+        {
+            using (var form = Open())
+            {
+                Choose(form._cbxFrom, "en");
+                Choose(form._cbxTo, "es");
+                form._rtbSource.Text = "Hello world";
+                form._ckbCalcAccuracy.Checked = true;
+                for (int i = 0; i < 30; i++)
+                {
+                    form._rtbTranslation.Clear();
+                    Assert.Null(Dismissed(() => form._btnTranslate.PerformClick()));
+                    Assert.Equal("Hola mundo", form._rtbTranslation.Text);
+                }
+            }
+        }
+
         [Fact]
         public void TranslatesAnSrtFileFragmentByFragment()
         {

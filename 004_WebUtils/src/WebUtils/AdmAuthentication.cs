@@ -42,14 +42,14 @@ namespace WebUtils
         {
             ClientId = clientId;
             ClientSecret = clientSecret;
-            _token = RequestToken();
+            _token = TranslatorBase.CallService(RequestToken);
         }
 
         public AdmAccessToken GetAccessToken()
         {
             if (DateTime.Now >= _expires)
             {
-                _token = RequestToken();
+                _token = TranslatorBase.CallService(RequestToken);
             }
             return _token;
         }

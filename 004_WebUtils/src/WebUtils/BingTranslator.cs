@@ -765,7 +765,7 @@ namespace WebUtils
 
 				token = _authentication.GetAccessToken();
 				authToken = "Bearer " + token.access_token;
-				languageString = DetectLanguage(authToken, strText);
+				languageString = CallService(() => DetectLanguage(authToken, strText));
 				isReliable = (string.IsNullOrWhiteSpace(languageString) == false);
 				confidence = isReliable ? 1.0 : 0.0;
 				string langString = Translator.MapLanguageCode(languageString);

@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Web;
 using System.Windows.Forms;
 using System.Xml;
@@ -121,6 +122,26 @@ namespace WebUtils
                     long max = table.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && r[column] != DBNull.Value).Select(r => Convert.ToInt64(r[column])).DefaultIfEmpty(column.AutoIncrementSeed - column.AutoIncrementStep).Max();
                     column.AutoIncrementSeed = max + column.AutoIncrementStep;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Makes a service call with no synchronization context on the calling thread. Under Mono
+        /// the web request resumes its own awaits on the context captured from the caller; on a
+        /// window's thread, which is blocked waiting for that very call, they never ran and the
+        /// call stalled until it timed out.
+        /// </summary>
+        internal static T CallService<T>(Func<T> call)
+        {
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                return call();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
             }
         }
 

@@ -64,22 +64,22 @@ namespace WebUtils.TranslatorService
 
         public string Translate(string appId, string text, string from, string to, string contentType, string category, string user)
         {
-            return Channel.Translate(appId, text, from, to, contentType, category, user);
+            return TranslatorBase.CallService(() => Channel.Translate(appId, text, from, to, contentType, category, user));
         }
 
         public TranslateArrayResponse[] TranslateArray(string appId, string[] texts, string from, string to, TranslateOptions options)
         {
-            return Channel.TranslateArray(appId, texts, from, to, options);
+            return TranslatorBase.CallService(() => Channel.TranslateArray(appId, texts, from, to, options));
         }
 
         public string[] GetLanguagesForTranslate(string appId)
         {
-            return Channel.GetLanguagesForTranslate(appId);
+            return TranslatorBase.CallService(() => Channel.GetLanguagesForTranslate(appId));
         }
 
         public string[] GetLanguageNames(string appId, string locale, string[] languageCodes, bool useSpokenVariant)
         {
-            return Channel.GetLanguageNames(appId, locale, languageCodes, useSpokenVariant);
+            return TranslatorBase.CallService(() => Channel.GetLanguageNames(appId, locale, languageCodes, useSpokenVariant));
         }
     }
 }
