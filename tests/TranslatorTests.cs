@@ -33,6 +33,9 @@ namespace Tests
         {
             var translator = (BingTranslator)TranslatorBase.CreateProvider(null, TranslatorProvider.Bing, "en", "es");
             Assert.Equal(new[] { "hola", "el gato rojo" }, translator.TranslateArray(new[] { "hello", "the cat red" }, "en", "es"));
+            // without languages, the provider's own pair
+            var enToFr = (BingTranslator)TranslatorBase.CreateProvider(null, TranslatorProvider.Bing, "en", "fr");
+            Assert.Equal(new[] { "bonjour monde" }, enToFr.TranslateArray(new[] { "hello world" }));
         }
 
         [Fact]

@@ -138,6 +138,45 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A film-length subtitle: each fragment is compared with its own back-translation, so the
+        /// figure comes at once; every second fragment comes back with 4 edits in 11 characters.
+        /// </summary>
+        [Fact]
+        public void AccuracyOfALongSubtitleComesFragmentByFragment()
+        {
+            var srt = new System.Text.StringBuilder();
+            for (int i = 0; i < 1500; i++)
+                srt.AppendFormat("{0}\r\n00:{1:00}:{2:00},000 --> 00:{1:00}:{2:00},500\r\n{3}\r\n\r\n", i + 1, i / 60 + 1, i % 60, i % 2 == 0 ? "Hello world" : "Hi world");
+            using (var form = Open(TempFile.Write(srt.ToString(), ".srt")))
+            {
+                Choose(form._cbxFrom, "en");
+                Choose(form._cbxTo, "es");
+                form._ckbCalcAccuracy.Checked = true;
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                form._btnTranslate.PerformClick();
+                Assert.InRange(watch.Elapsed.TotalSeconds, 0, 10);
+                Assert.Equal("Accuracy: 82%", form._lblAccuracy.Text);
+            }
+        }
+
+        /// <summary>
+        /// The '|' that a .sub keeps between lines comes back as a line break: both are compared
+        /// in one form, so a round trip that gives every word back is 100%.
+        /// </summary>
+        [Fact]
+        public void AccuracyOfASubFileComparesItsLinesAlike()
+        {
+            using (var form = Open(TempFile.Write("{500}{600}Hello|world\r\n{900}{1000}The cat|in the house\r\n", ".sub")))
+            {
+                Choose(form._cbxFrom, "en");
+                Choose(form._cbxTo, "es");
+                form._ckbCalcAccuracy.Checked = true;
+                form._btnTranslate.PerformClick();
+                Assert.Equal("Accuracy: 100%", form._lblAccuracy.Text);
+            }
+        }
+
         [Fact]
         public void ChosenLanguagesComeBackAtTheNextStart()
         {

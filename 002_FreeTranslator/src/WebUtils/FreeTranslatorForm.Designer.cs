@@ -68,7 +68,7 @@ namespace WebUtils
             this._btnDictionary.Click += new System.EventHandler(this._btnDictionary_Click);
             this._ckbCalcAccuracy.Text = "Calculate accuracy";
             this._ckbCalcAccuracy.Name = "_ckbCalcAccuracy";
-            this._ckbCalcAccuracy.AutoSize = true;
+            this._ckbCalcAccuracy.Size = new System.Drawing.Size(180, 22);
             //
             // _splitContainer
             //
@@ -76,8 +76,8 @@ namespace WebUtils
             this._splitContainer.Name = "_splitContainer";
             this._splitContainer.Panel1.Controls.Add(this._rtbSource);
             this._splitContainer.Panel2.Controls.Add(this._rtbTranslation);
-            this._splitContainer.Size = new System.Drawing.Size(784, 500);
-            this._splitContainer.SplitterDistance = 390;
+            this._splitContainer.Size = new System.Drawing.Size(880, 500);
+            this._splitContainer.SplitterDistance = 440;
             this._rtbSource.Dock = System.Windows.Forms.DockStyle.Fill;
             this._rtbSource.Name = "_rtbSource";
             this._rtbTranslation.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -94,7 +94,7 @@ namespace WebUtils
             //
             // FreeTranslatorForm
             //
-            this.ClientSize = new System.Drawing.Size(784, 561);
+            this.ClientSize = new System.Drawing.Size(880, 561);
             this.Controls.Add(this._splitContainer);
             this.Controls.Add(this._statusStrip);
             this.Controls.Add(this._toolStrip);

@@ -274,13 +274,15 @@ namespace WebUtils
             {
                 var provider = (BingTranslator)TranslatorBase.CreateProvider(this, TranslatorProvider.Bing, FromPair.Key, ToPair.Key);
                 var manipulation = _importer as ITextManipulation;
-                string source = _rtbSource.Text, translated, back = null;
+                string source = _rtbSource.Text, translated;
+                string[] sources = null, backs = null;
                 if (manipulation != null)
                 {
                     IList<string[]> fragments = manipulation.GetSplitedText(source);
                     var texts = fragments.Select(f => f[1].TrimEnd('\r', '\n')).ToArray();
                     int[] toTranslate = Enumerable.Range(0, texts.Length).Where(i => texts[i].IndexOf(MEFRepository._strWebSite, StringComparison.InvariantCultureIgnoreCase) < 0).ToArray();
-                    string[] results = provider.TranslateArray(toTranslate.Select(i => manipulation.PreTranslation(texts[i])).ToArray(), FromPair.Key, ToPair.Key).Select(ApplyCorrections).ToArray();
+                    string[] pre = toTranslate.Select(i => manipulation.PreTranslation(texts[i])).ToArray();
+                    string[] results = provider.TranslateArray(pre, FromPair.Key, ToPair.Key).Select(ApplyCorrections).ToArray();
                     string logo = string.Format(manipulation.LogoFormat, FromPair.Value, ToPair.Value, MEFRepository._strWebSite);
                     var output = new StringBuilder(source.Length * 2);
                     for (int i = 0, next = 0; i < fragments.Count; i++)
@@ -291,8 +293,9 @@ namespace WebUtils
                     translated = output.ToString();
                     if (_ckbCalcAccuracy.Checked)
                     {
-                        source = string.Join("\r\n", toTranslate.Select(i => texts[i]));
-                        back = string.Join("\r\n", provider.TranslateArray(results, ToPair.Key, FromPair.Key).Select(FromMarkup));
+                        // each fragment against its own back-translation, both in the form FromMarkup gives
+                        sources = pre.Select(FromMarkup).ToArray();
+                        backs = provider.TranslateArray(results, ToPair.Key, FromPair.Key).Select(FromMarkup).ToArray();
                     }
                 }
                 else
@@ -300,11 +303,13 @@ namespace WebUtils
                     translated = ApplyCorrections(provider.Translate(source, FromPair.Key, ToPair.Key));
                     if (_ckbCalcAccuracy.Checked)
                     {
-                        back = provider.Translate(translated, ToPair.Key, FromPair.Key);
+                        // each line against its own back-translation
+                        sources = source.Split('\n');
+                        backs = provider.Translate(translated, ToPair.Key, FromPair.Key).Split('\n');
                     }
                 }
                 _rtbTranslation.Text = translated;
-                _lblAccuracy.Text = back == null ? string.Empty : string.Format("Accuracy: {0}%", Accuracy(source, back));
+                _lblAccuracy.Text = backs == null ? string.Empty : string.Format("Accuracy: {0}%", Accuracy(sources, backs));
                 _lblStatus.Text = string.Format("Translated from {0} to {1}", FromPair.Value, ToPair.Value);
             }
             catch (Exception ex)
@@ -328,12 +333,20 @@ namespace WebUtils
         }
 
         /// <summary>
-        /// 100 less the edit distance in percent of the longer text, e.g. 1 edit in 10 gives 90.
+        /// 100 less the edit distance in percent of the longer text, added up over the pieces
+        /// (fragments or lines) and their back-translations, e.g. 1 edit in 10 gives 90. The pieces
+        /// are compared one by one, as Levensthein.LD is made for short texts.
         /// </summary>
-        internal static int Accuracy(string source, string back)
+        internal static int Accuracy(string[] source, string[] back)
         {
-            int length = Math.Max(source.Length, back.Length);
-            return length == 0 ? 100 : (int)Math.Round(100.0 * (length - Levensthein.LD(source, back)) / length);
+            int length = 0, distance = 0;
+            for (int i = 0; i < Math.Max(source.Length, back.Length); i++)
+            {
+                string s = i < source.Length ? source[i].TrimEnd('\r') : string.Empty, b = i < back.Length ? back[i].TrimEnd('\r') : string.Empty;
+                length += Math.Max(s.Length, b.Length);
+                distance += Levensthein.LD(s, b);
+            }
+            return length == 0 ? 100 : (int)Math.Round(100.0 * (length - distance) / length);
         }
 
         /// <summary>

@@ -353,6 +353,9 @@ namespace WebUtils
 
 		public string[] TranslateArray(string[] strTextArray, string from = null, string to = null)
 		{
+			if (!string.IsNullOrEmpty(from)) FromLang = from;
+			if (!string.IsNullOrEmpty(to)) ToLang = to;
+
 			AdmAccessToken token = null;
 			string authToken = null;
 
@@ -398,7 +401,7 @@ namespace WebUtils
 					{
 						// The empty first argument leaves authorisation to the HTTP header set
 						// above.
-						var resp = client.TranslateArray("", strTextArray, from, to, options);
+						var resp = client.TranslateArray("", strTextArray, FromLang, ToLang, options);
 
 						Console.WriteLine("Result:");
 						for (int i = 0; i < resp.Length; i++)
