@@ -84,6 +84,51 @@ namespace Tests
             File.Delete(FreeTranslatorForm._fileDictLoc);
         }
 
+        /// <summary>
+        /// Two corrections share a text: deleting one, on either tab, removes it and its reverse
+        /// and leaves the other with its reverse, in the file and in later translations.
+        /// </summary>
+        [Fact]
+        public void DeletingACorrectionLeavesTheOnesThatShareItsTexts()
+        {
+            File.Delete(FreeTranslatorForm._fileDictLoc);
+            using (var form = TranslatorWindowTests.Open())
+            {
+                TranslatorWindowTests.Choose(form._cbxFrom, "en");
+                TranslatorWindowTests.Choose(form._cbxTo, "es");
+                form._btnDictionary.PerformClick();
+                Application.DoEvents();
+                Form dictionary = form.OwnedForms.Single();
+                Add(dictionary, "hola", "buenas");
+                Add(dictionary, "saludos", "buenas");
+                Add(dictionary, "mundo", "tierra");
+                foreach (var delete in new[] { Tuple.Create(1, "_dataGridViewTranslation", "_btnDelete", "saludos"), Tuple.Create(2, "_dataGridViewReverseTranslation", "_btnDelete2", "tierra") })
+                {
+                    DataGridView grid = Tab(dictionary, delete.Item1, delete.Item2);
+                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Original"].Value == delete.Item4).Cells["Original"];
+                    TranslatorWindowTests.Find<Button>(dictionary, delete.Item3).PerformClick();
+                }
+                Assert.Equal(new[] { "hola>buenas" }, Rows(Tab(dictionary, 1, "_dataGridViewTranslation")));
+                Assert.Equal(new[] { "buenas>hola" }, Rows(Tab(dictionary, 2, "_dataGridViewReverseTranslation")));
+                dictionary.Close();
+                form.Close();
+            }
+            string saved = File.ReadAllText(FreeTranslatorForm._fileDictLoc);
+            Assert.Contains("<Text>buenas</Text>", saved);
+            Assert.DoesNotContain("saludos", saved);
+            Assert.DoesNotContain("tierra", saved);
+
+            using (var form = TranslatorWindowTests.Open())
+            {
+                Assert.Equal(2, form.CustomDictDataset.Links.Rows.Count);
+                form._rtbSource.Text = "Hello world";
+                form._btnTranslate.PerformClick();
+                Assert.Equal("buenas mundo", form._rtbTranslation.Text);
+                form.Close();
+            }
+            File.Delete(FreeTranslatorForm._fileDictLoc);
+        }
+
         static CustomDict Sample()
         {
             var dict = new CustomDict();

@@ -376,7 +376,7 @@ namespace WebUtils
             //get the links to the text that have the same from and to but has the 
             //correct translation as the source and destination text
             var linksRow = _dataset.Links.Select(string.Format("From ='{0}' and To = '{1}' and SourceIndex = {2} and DestinationIndex = {3}",
-                _from.Key, _to.Key, srcIndex, destIndex));
+                dro.Row["From"], dro.Row["To"], srcIndex, destIndex));
 
             //delete the rows
             if (linksRow != null && linksRow.Length > 0)
@@ -390,9 +390,9 @@ namespace WebUtils
                 _dataset.Links.AcceptChanges();
             }
 
-            //get the reverse of it
+            //get the reverse of it: its source is this one's destination
             linksRow = _dataset.Links.Select(string.Format("From ='{0}' and To = '{1}' and SourceIndex = {2} and DestinationIndex = {3}",
-                _to.Key, _from.Key, srcIndex, destIndex));
+                dro.Row["To"], dro.Row["From"], destIndex, srcIndex));
 
             if (linksRow != null && linksRow.Length > 0)
             {
@@ -402,17 +402,8 @@ namespace WebUtils
                 }
                 _dataset.Links.AcceptChanges();
             }
-
-            //delete the words too
-            var repRow = _dataset.Repository.Select(string.Format("Index = {0} or Index = {1}", srcIndex, destIndex));
-            if (repRow != null && repRow.Length > 0)
-            {
-                foreach (var rr in repRow)
-                {
-                    rr.Delete();
-                }
-                _dataset.Repository.AcceptChanges();
-            }
+            // The words stay, as other corrections may use them; ShrinkDataSet drops those that no
+            // correction uses when the dictionary is saved.
         }
 
         private void _btnDelete_Click(object sender, EventArgs e)
