@@ -115,6 +115,22 @@ namespace Tests
         }
 
         [Fact]
+        public void InsertLanguageInNameNamesEverySubtitleWithItsLanguage()
+        {
+            string folder = NewFolder();
+            SubtitleClientTests.Movie(folder, "film.avi", 14);
+            Languages("en", "es");
+            WebUtils.Properties.Settings.Default.Rename = true;
+            using (var form = Open(folder))
+            {
+                Assert.Null(WaitForDownload(form));
+                form.Close();
+            }
+            WebUtils.Properties.Settings.Default.Rename = false;
+            Assert.Equal(new[] { "film.avi", "film.en.srt", "film.es.srt" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
+        }
+
+        [Fact]
         public void NoPathOrNoLanguageShowsItsMessage()
         {
             Languages("en");

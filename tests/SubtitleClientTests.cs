@@ -98,15 +98,15 @@ namespace Tests
 
             file.subtitle = new byte[] { 65 };
             file.subRes = new oSubInfo { ISO639 = "en", SubFormat = "SRT" };
-            file.saveSubtitle(true, false, 0);
+            file.saveSubtitle(true, false, 0, false);
             Assert.Equal(Path.Combine(folder, "film.srt"), MovieFile._lastSubtitleFileName);
             file.subRes = new oSubInfo { ISO639 = "es", SubFormat = "srt" };
-            file.saveSubtitle(true, false, 1);
+            file.saveSubtitle(true, false, 1, false);
             Assert.Equal(Path.Combine(folder, "film.es.1.srt"), MovieFile._lastSubtitleFileName);
 
             // a new run keeps an existing file unless told to overwrite it, and removes the old one when asked
             var again = new MovieFile { filename = movie, oldSubtitle = file.oldSubtitle, subtitle = new byte[] { 66 }, subRes = new oSubInfo { ISO639 = "en", SubFormat = "srt" } };
-            again.saveSubtitle(false, true, 0);
+            again.saveSubtitle(false, true, 0, false);
             Assert.Equal(Path.Combine(folder, "film.en.srt"), MovieFile._lastSubtitleFileName);
             Assert.False(File.Exists(file.oldSubtitle));
             Assert.Equal("A", File.ReadAllText(Path.Combine(folder, "film.srt")));

@@ -345,7 +345,7 @@ namespace GetMySubtitle
             }
             if (_checkBoxRename.Checked)
             {
-                args.Add("/rename");
+                args.Add("-e");
             }
             if (_checkBoxFolders.Checked)
             {

@@ -64,14 +64,15 @@ namespace SubtitleClient
 
         /// <summary>
         /// Saves the subtitle beside the movie: the first one of a run as movie.format, the others
-        /// with their language and their place in the format group, movie.es.srt or movie.es.1.srt.
-        /// An existing file is kept unless forceOverwrite; removeSource deletes the old subtitle.
+        /// with their language and their place in the format group, movie.es.srt or movie.es.1.srt;
+        /// with languageInName every one with its language. An existing file is kept unless
+        /// forceOverwrite; removeSource deletes the old subtitle.
         /// </summary>
-        public void saveSubtitle(bool forceOverwrite, bool removeSource, int formatScore)
+        public void saveSubtitle(bool forceOverwrite, bool removeSource, int formatScore, bool languageInName)
         {
             string format = "." + subRes.SubFormat.ToLower();
             string name = BaseName + format;
-            if (_saved.Count > 0 || formatScore > 0 || (!forceOverwrite && File.Exists(name)))
+            if (languageInName || _saved.Count > 0 || formatScore > 0 || (!forceOverwrite && File.Exists(name)))
                 name = BaseName + "." + subRes.ISO639.ToLower() + (formatScore > 0 ? "." + formatScore : string.Empty) + format;
             if (!forceOverwrite && File.Exists(name))
                 return;

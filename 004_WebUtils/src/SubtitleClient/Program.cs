@@ -355,7 +355,7 @@ namespace SubtitleClient
                                             count++;
                                             // Saved after any move or new folder so the subtitle
                                             // lands next to the movie's current location.
-                                            pair.files.saveSubtitle(forceOverwrite, removeSource, formatScore);
+                                            pair.files.saveSubtitle(forceOverwrite, removeSource, formatScore, exactFileNamesOnly);
                                             worker.ReportProgress(0, String.Format(Text(23), MovieFile._lastSubtitleFileName));
                                         }
                                     }
