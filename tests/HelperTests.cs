@@ -38,7 +38,8 @@ namespace Tests
         [InlineData(new byte[] { 0xef, 0xbb, 0xbf, 0x41 }, "utf-8")]
         [InlineData(new byte[] { 0xff, 0xfe, 0x41, 0 }, "utf-16")]
         [InlineData(new byte[] { 0xfe, 0xff, 0, 0x41 }, "utf-16BE")]
-        [InlineData(new byte[] { 0, 0, 0xfe, 0xff }, "utf-32")]
+        [InlineData(new byte[] { 0xff, 0xfe, 0, 0 }, "utf-32")]
+        [InlineData(new byte[] { 0, 0, 0xfe, 0xff }, "utf-32BE")]
         [InlineData(new byte[] { 0x2b, 0x2f, 0x76, 0x38 }, "utf-7")]
         [InlineData(new byte[] { 0x41, 0x42 }, "us-ascii")]
         public void GetFileEncodingReadsTheByteOrderMark(byte[] head, string expected)

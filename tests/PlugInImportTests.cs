@@ -63,7 +63,7 @@ namespace Tests
         public void SiteAlreadyPresentIsNotAddedAgain()
         {
             string srt = Import("*.srt", "1\n00:00:20,000 --> 00:00:22,000\nby " + Site + "\n\n2\n00:00:25,000 --> 00:00:27,000\nWorld\n", ".srt");
-            Assert.Equal("1\r\n00:00:20,000-->00:00:22,000\r\n" + Site + "\r\n\r\n2\r\n00:00:25,000-->00:00:27,000\r\nWorld\r\n\r\n\r\n", srt);
+            Assert.Equal("1\r\n00:00:20,000-->00:00:22,000\r\n" + Site + "\r\n\r\n2\r\n00:00:25,000-->00:00:27,000\r\nWorld\r\n\r\n", srt);
             string sub = Import("*.sub", "{500}{600}" + Site + "\n{900}{1000}World\n", ".sub");
             Assert.Equal("{500}{600}" + Site + "\r\n{900}{1000}World\r\n", sub);
         }

@@ -48,8 +48,13 @@ namespace Tests
             Assert.Equal("other %1", Value(@"OtherApp.sub\shell\open\command"));
             Assert.Equal(Command, Value(@"OtherApp.sub\Shell\" + Verb + @"\command"));
             Assert.Equal(Command, Value(@"Folder\shell\" + Verb + @"\command"));
+            // another program has since taken .mkv, though its type's key is missing
+            using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(".mkv"))
+                k.SetValue(null, "OtherApp.mkv");
 
             Assert.True(WebUtils.Program.Setup(false));
+            Assert.Null(Registry.ClassesRoot.OpenSubKey(".avi"));
+            Assert.Equal("OtherApp.mkv", Value(".mkv"));
             Assert.Null(Registry.ClassesRoot.OpenSubKey(".srt"));
             Assert.Null(Registry.ClassesRoot.OpenSubKey("SubTitleConvertors.srt"));
             Assert.Null(Registry.ClassesRoot.OpenSubKey(@"OtherApp.sub\shell\" + Verb));
@@ -59,6 +64,7 @@ namespace Tests
             Assert.False(ShellIntegration.RemoveFolderShellSettings(Verb));
             Registry.ClassesRoot.DeleteSubKeyTree("OtherApp.sub");
             Registry.ClassesRoot.DeleteSubKeyTree(".sub");
+            Registry.ClassesRoot.DeleteSubKeyTree(".mkv");
         }
 
         [Fact]

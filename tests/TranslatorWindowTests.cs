@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using WebUtils;
 using Xunit;
@@ -125,6 +126,20 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryLineOfAnSrtFragmentIsImportedAndTranslated()
+        {
+            string file = TempFile.Write("1\r\n00:00:20,000 --> 00:00:22,000\r\nThe red cat\r\nin the house\r\nthe house\r\n", ".srt");
+            using (var form = Open(file))
+            {
+                Assert.Contains("The red cat\r\nin the house\r\nthe house\r\n", form._rtbSource.Text);
+                Choose(form._cbxFrom, "en");
+                Choose(form._cbxTo, "es");
+                form._btnTranslate.PerformClick();
+                Assert.Contains("2\r\n00:00:20,000-->00:00:22,000\r\nEl rojo gato\r\nin el casa\r\nel casa\r\n\r\n", form._rtbTranslation.Text);
+            }
+        }
+
+        [Fact]
         public void TranslatesASubFileFragmentByFragment()
         {
             string file = TempFile.Write("{500}{600}Hello|world\r\n{900}{1000}The cat\r\n", ".sub");
@@ -193,6 +208,20 @@ namespace Tests
                 FreeTranslatorForm.PersistedData data;
                 FreeTranslatorForm.LoadData(out data);
                 Assert.Equal("de", data.to);
+            }
+        }
+
+        [Fact]
+        public void UtfThirtyTwoTextOfEitherByteOrderIsImported()
+        {
+            using (var form = Open())
+            {
+                foreach (var encoding in new[] { new UTF32Encoding(false, true), new UTF32Encoding(true, true) })
+                {
+                    string file = TempFile.Write(encoding.GetPreamble().Concat(encoding.GetBytes("Hello world")).ToArray(), ".txt");
+                    Assert.True(form.ImportTextFromFile(file));
+                    Assert.Equal("Hello world", form._rtbSource.Text);
+                }
             }
         }
 

@@ -596,15 +596,14 @@ namespace CommonUtils
             string appType = null;
             try
             {
-                // mustRemove is declared outside the loop and is not reset for each extension. A
-                // true value left over from an earlier extension can therefore delete an extension
-                // whose ProgID key is missing.
                 bool mustRemove = false;
                 string[] extensions = info.Replace("*.", ".").Replace(" ", "").Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 foreach (string ext in extensions)
                 {
                     RegistryKey key = null;
                     appType = null;
+                    // each extension is judged on its own
+                    mustRemove = false;
                     try
                     {
                         key = Registry.ClassesRoot.OpenSubKey(ext, true);

@@ -410,13 +410,13 @@ RegexOptions.Multiline | RegexOptions.Compiled);
             {
                 ShowProgress("Opening srt file", 0);
 
-                MatchCollection mc = _fragmentsRegex2.Matches(text);
+                MatchCollection mc = _fragmentsRegex.Matches(text);
 
                 List<string[]> lst = mc.OfType<Match>().Select((match, i) =>
                 {
                     // Progress is reported every 200 fragments; i*100/mc.Count stays below 100.
                     if (i != 0) if ((i % 200) == 0) ShowProgress("...", i * 100 / mc.Count);
-                    return FragmentFromMatch2(match);
+                    return FragmentFromMatch(match);
                 }).Where(sub => (sub != null)).ToList();
 
                 ShowProgress("Srt file Opened", 100);
