@@ -127,9 +127,9 @@ namespace WebUtils
 
         /// <summary>
         /// Makes a service call with no synchronization context on the calling thread. Under Mono
-        /// the web request resumes its own awaits on the context captured from the caller; on a
-        /// window's thread, which is blocked waiting for that very call, they never ran and the
-        /// call stalled until it timed out.
+        /// the web request resumes its own awaits on the context it captured from the caller; on a
+        /// window's thread, which is blocked waiting for that very call, they could not run before
+        /// the call timed out.
         /// </summary>
         internal static T CallService<T>(Func<T> call)
         {
