@@ -24,6 +24,7 @@ namespace Tests
             Assert.Equal(2, "aaaa".CountSubStrings("aa"));
             Assert.Equal(2, "ABab".CountSubStrings("ab", true));
             Assert.Equal(1, "ABab".CountSubStrings("ab"));
+            Assert.Equal(0, "ab".CountSubStrings(""));
         }
 
         [Fact]
@@ -70,6 +71,8 @@ namespace Tests
             Assert.Equal(new[] { Sample.First, Sample.Second }, list.Select(p => p.Key).ToArray());
             Assert.Equal(new[] { "First one", "Second" }, list.Select(p => p.Value));
             Assert.Throws<ApplicationException>(() => CommonUtils.EnumHelper.EnumToList<int>());
+            // a value with no field of its own keeps its plain string
+            Assert.Equal("5", CommonUtils.EnumHelper.GetDescription((Sample)5));
         }
 
         [Fact]

@@ -34,6 +34,8 @@ namespace Tests
                 k.SetValue(null, "OtherApp.sub");
             using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"OtherApp.sub\shell\open\command"))
                 k.SetValue(null, "other %1");
+            // .srt is known but has no type
+            Registry.ClassesRoot.CreateSubKey(".srt").Close();
 
             Assert.True(WebUtils.Program.Setup(true));
             Assert.Equal("SubTitleConvertors.srt", Value(".srt"));

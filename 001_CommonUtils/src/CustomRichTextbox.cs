@@ -88,9 +88,15 @@ namespace CommonUtils
             _strformat.Alignment = StringAlignment.Center;
         } 
 
-        private void Dispose()
+        protected override void Dispose(bool disposing)
         {
-            _semiTransBrush.Dispose();
+            if (disposing)
+            {
+                _semiTransBrush.Dispose();
+                _fontOverlay.Dispose();
+                _strformat.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         ~CustomRichTextBox()
@@ -219,6 +225,7 @@ namespace CommonUtils
                 // past the rectangle.
                 gphx.DrawString(_overlayedText, _fontOverlay, _semiTransBrush,
                     new RectangleF(new PointF(ClientRectangle.X, ClientRectangle.Y + ClientRectangle.Height / 2), new SizeF(ClientRectangle.Width, ClientRectangle.Height / 2)), _strformat);
+                _strformat.Dispose();
             }
             finally
             {

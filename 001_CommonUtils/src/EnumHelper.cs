@@ -60,8 +60,10 @@ namespace CommonUtils
                 throw new ArgumentNullException("value");
 
             // A value that has no matching named field (for example combined flags) gives a null
-            // field here.
+            // field here, and its plain string is returned.
             System.Reflection.FieldInfo fi = value.GetType().GetField(enumString);
+            if (fi == null)
+                return enumString;
             DescriptionAttribute attribute =
                    Attribute.GetCustomAttribute(fi,
                    typeof(DescriptionAttribute)) as DescriptionAttribute;

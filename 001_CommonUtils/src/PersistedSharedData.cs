@@ -124,6 +124,7 @@ namespace CommonUtils
                     }
                     // The key is opened writable only after it is sure to exist, so SetValue has a
                     // writable handle.
+                    appKey.Close();
                     appKey = Registry.CurrentUser.OpenSubKey(_registryVersionInfo, true);
                     appKey.SetValue(_registryVersionValue, value, RegistryValueKind.String);
 
@@ -205,8 +206,9 @@ namespace CommonUtils
                 key = Registry.CurrentUser.OpenSubKey(_registryDirectoriesKeyInfo);
                 if (key == null)
                     key = Registry.CurrentUser.CreateSubKey(_registryDirectoriesKeyInfo, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                // Reopens with write access; only the last handle assigned to key is closed in
+                // Reopens with write access; the first handle is closed here, the last in
                 // finally.
+                key.Close();
                 key = Registry.CurrentUser.OpenSubKey(_registryDirectoriesKeyInfo, true);
 
                 key.SetValue(name, location, RegistryValueKind.String);
@@ -283,6 +285,7 @@ namespace CommonUtils
                 key = Registry.CurrentUser.OpenSubKey(_registryAssembliesKeyInfo);
                 if (key == null)
                     key = Registry.CurrentUser.CreateSubKey(_registryAssembliesKeyInfo, RegistryKeyPermissionCheck.ReadWriteSubTree);
+                key.Close();
                 key = Registry.CurrentUser.OpenSubKey(_registryAssembliesKeyInfo, true);
 
                 key.SetValue(name, location, RegistryValueKind.String);

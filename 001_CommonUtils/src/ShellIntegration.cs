@@ -380,10 +380,9 @@ namespace CommonUtils
                         // the extension key's default value.
                         if (appType == null)
                         {
-                            // If the default value is missing, appType becomes null and
-                            // OpenSubKey(null) throws. That aborts the whole Register call through
-                            // the outer catch.
-                            appType = key.GetValue(null) as string;
+                            // A missing default value is taken as a dangling name of this
+                            // program's assembly, as for a new key.
+                            appType = key.GetValue(null) as string ?? MEFController.PlugInImportController[info.FileExtension].Value.GetType().Assembly.GetName().Name;
 
                             // The ProgID only counts as existing when its own key is present; a
                             // dangling name is replaced with a new ProgID of this program.
@@ -407,9 +406,9 @@ namespace CommonUtils
                     // thrown earlier it is not closed, and the finalizer releases it.
                     key.Close();
 
-                    // The bool result is ignored, so a failure to write the verbs still lets
-                    // Register return true.
-                    AddExtShellSettings(info, defaultSelection, appType, fExists, ext);
+                    // A failure to write the verbs makes Register return false.
+                    if (!AddExtShellSettings(info, defaultSelection, appType, fExists, ext))
+                        return false;
                 }
             }
             catch (Exception e)
@@ -506,7 +505,7 @@ namespace CommonUtils
                 }
 
                 // With an empty menu name no extra verb is added and "open" becomes the default
-                // verb instead.
+                // verb instead, on a ProgID this program owns.
                 if (!String.IsNullOrEmpty(shellMenuInfo))
                 {
                     Trace.TraceInformation("Setting command for '{0}' ", shellMenuInfo);
@@ -539,7 +538,7 @@ namespace CommonUtils
                     openCommandSubKey.SetValue(null, openCommand, RegistryValueKind.String);
 
                 }
-                else
+                else if (!bAppTypeExists)
                 {
                     Trace.TraceInformation("Setting null for open");
                     shellNode.SetValue(null, "open", RegistryValueKind.String);
@@ -554,10 +553,14 @@ namespace CommonUtils
             finally
             {
                 Trace.Flush();
-                // Keys are closed child first. openSubKey is not in this list.
+                // Keys are closed child first.
                 if (openCommandSubKey != null)
                 {
                     openCommandSubKey.Close();
+                }
+                if (openSubKey != null)
+                {
+                    openSubKey.Close();
                 }
                 if (menuNode != null)
                 {

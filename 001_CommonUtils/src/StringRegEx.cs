@@ -24,13 +24,15 @@ namespace CommonUtils
         }
 
         /// <summary>
-        /// Counts matches that do not overlap: "aaaa" with "aa" gives 2. An empty delimiter is not
-        /// stepped past by the loop.
+        /// Counts matches that do not overlap: "aaaa" with "aa" gives 2. An empty delimiter gives
+        /// 0.
         /// </summary>
         public static int CountSubStrings(this string input, string delimiter, bool ignoreCase = false)
         {
             int count = 0,
                     i = 0;
+            if (delimiter.Length == 0)
+                return count;
             while ((i = input.IndexOf(delimiter, i, ignoreCase ? StringComparison.InvariantCultureIgnoreCase : StringComparison.InvariantCulture)) != -1)
             {
                 i += delimiter.Length;
