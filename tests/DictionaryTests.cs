@@ -52,13 +52,11 @@ namespace Tests
                 Add(dictionary, "mundo", "tierra");
                 Add(dictionary, "el casa", "la casa");
                 Add(dictionary, "", "nada");
-                Assert.Equal(new[] { "mundo>tierra", "el casa>la casa" }, Rows(Tab(dictionary, 1, "_dataGridViewTranslation")).OrderByDescending(r => r.Length).Reverse().ToArray());
-                Assert.Equal(2, Rows(Tab(dictionary, 2, "_dataGridViewReverseTranslation")).Length);
-                Assert.Contains("tierra>mundo", Rows(TranslatorWindowTests.Find<DataGridView>(dictionary, "_dataGridViewReverseTranslation")));
-
-                // a text already in a correction asks first
-                Tab(dictionary, 0, "_dataGridViewTranslation");
+                // a text already in a correction, one just added too, asks first
                 Assert.Equal("Duplicate entry", TranslatorWindowTests.Dismissed(() => Add(dictionary, "tierra", "planeta")));
+                Assert.Equal(new[] { "el casa>la casa", "mundo>tierra", "tierra>planeta" }, Rows(Tab(dictionary, 1, "_dataGridViewTranslation")).OrderBy(r => r).ToArray());
+                Assert.Equal(3, Rows(Tab(dictionary, 2, "_dataGridViewReverseTranslation")).Length);
+                Assert.Contains("tierra>mundo", Rows(TranslatorWindowTests.Find<DataGridView>(dictionary, "_dataGridViewReverseTranslation")));
 
                 DataGridView grid = Tab(dictionary, 1, "_dataGridViewTranslation");
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Original"].Value == "el casa").Cells["Original"];
@@ -79,9 +77,16 @@ namespace Tests
                 form._rtbSource.Text = "Hello world, the house";
                 form._btnTranslate.PerformClick();
                 Assert.Equal("Hola tierra, el casa", form._rtbTranslation.Text);
+
+                // a save that fails is shown
+                form._btnDictionary.PerformClick();
+                Application.DoEvents();
+                File.Delete(FreeTranslatorForm._fileDictLoc);
+                Directory.CreateDirectory(FreeTranslatorForm._fileDictLoc);
+                Assert.Equal("Dataset error", TranslatorWindowTests.Dismissed(() => form.OwnedForms.Single().Close()));
+                Directory.Delete(FreeTranslatorForm._fileDictLoc);
                 form.Close();
             }
-            File.Delete(FreeTranslatorForm._fileDictLoc);
         }
 
         /// <summary>

@@ -116,6 +116,7 @@ namespace FreeTranslator
                 // Each ngen run gets at most 30 seconds; a run still going after that is not
                 // awaited or stopped, and the next one starts anyway.
                 p.WaitForExit(30000);
+                p.Close();
 
                 Element[] elements = {
                     new Element { file = "CommonUtils.dll", assembly= "CommonUtils"},
@@ -136,6 +137,7 @@ namespace FreeTranslator
 
                     p = Process.Start(psinf);
                     p.WaitForExit(30000);
+                    p.Close();
 
                 }
             }
@@ -245,24 +247,26 @@ namespace FreeTranslator
 			psinf.WindowStyle = ProcessWindowStyle.Normal;
 			psinf.Arguments = arg;
 
-			Process p = Process.Start(psinf);
-			// The tool gets 20 seconds to finish its own setup; after that a responsive window is
-			// asked to close and a hung one is killed.
-			p.WaitForExit(20000);
-			if (p.HasExited == false)
+			using (Process p = Process.Start(psinf))
 			{
-				if (p.Responding)
+				// The tool gets 20 seconds to finish its own setup; after that a responsive window
+				// is asked to close and a hung one is killed.
+				p.WaitForExit(20000);
+				if (p.HasExited == false)
 				{
-					p.CloseMainWindow();
+					if (p.Responding)
+					{
+						p.CloseMainWindow();
+					}
+					else
+					{
+						p.Kill();
+					}
+					// -1 marks a timeout; otherwise the tool's own exit code is returned.
+					return -1;
 				}
-				else
-				{
-					p.Kill();
-				}
-				// -1 marks a timeout; otherwise the tool's own exit code is returned.
-				return -1;
+				return p.ExitCode;
 			}
-			return p.ExitCode;
 		}
 
 		/// <summary>

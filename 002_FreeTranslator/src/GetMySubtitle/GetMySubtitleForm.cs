@@ -29,10 +29,10 @@ namespace GetMySubtitle
                 _originalPath = originalPath;
                 InitializeComponent();
                 StringBuilder sb = new StringBuilder(50);
-                sb.Append("All files|*.*|");
-                // Only providers flagged as movie types go into the filter. With Description "Avi"
-                // and FileExtension "*.avi", one entry gives "All files|*.*|Avi(*.avi)|*.avi", or
-                // "Avi-P(*.avi)|*.avi" with Provider "P".
+                sb.Append("All files|*.*");
+                // Only providers flagged as movie types go into the filter, each after a "|". With
+                // Description "Avi" and FileExtension "*.avi", one entry gives
+                // "All files|*.*|Avi(*.avi)|*.avi", or "Avi-P(*.avi)|*.avi" with Provider "P".
                 PlugInImportController.TextProviders.ToList().ForEach(
                     fr =>
                     {
@@ -40,11 +40,11 @@ namespace GetMySubtitle
                         {
                             if (fr.Metadata.Provider == "")
                             {
-                                sb.AppendFormat("{0}({1})|{1}", fr.Metadata.Description, fr.Metadata.FileExtension);
+                                sb.AppendFormat("|{0}({1})|{1}", fr.Metadata.Description, fr.Metadata.FileExtension);
                             }
                             else
                             {
-                                sb.AppendFormat("{0}-{2}({1})|{1}", fr.Metadata.Description, fr.Metadata.FileExtension, fr.Metadata.Provider);
+                                sb.AppendFormat("|{0}-{2}({1})|{1}", fr.Metadata.Description, fr.Metadata.FileExtension, fr.Metadata.Provider);
                             }
                         }
                     });
@@ -54,7 +54,7 @@ namespace GetMySubtitle
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Exception thrown in ", ex.Message);
+                MessageBox.Show(ex.Message, "Exception thrown in ");
             }
 
         }
@@ -147,8 +147,9 @@ namespace GetMySubtitle
                     Invoke(new Action(() => _buttonGetSubTitle_Click(null, null)));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(this, ex.Message, "Exception thrown in ");
                 Close();
             }
         }
@@ -159,7 +160,7 @@ namespace GetMySubtitle
             var languages = WebUtils.Properties.Settings.Default.Languages;
             foreach (string lang in languages)
             {
-                hasValidSelections = SetSpecificLanguage(lang);
+                hasValidSelections |= SetSpecificLanguage(lang);
             }
             if (!hasValidSelections)
             {
@@ -582,7 +583,7 @@ namespace GetMySubtitle
                     }
                     catch (Exception ex)
                     {
-                        _statusStrip.Text = ex.Message;
+                        _toolStripStatusLabel.Text = ex.Message;
                     }
                     finally
                     {

@@ -69,7 +69,10 @@ namespace WebUtils
                 TranslatorBase.ShrinkDataSet(_dataset);
                 _dataset.WriteXml(FreeTranslatorForm._fileDictLoc);
             }
-            catch { }
+            catch (Exception err)
+            {
+                MessageBox.Show(_parent, err.Message, "Dataset error");
+            }
             finally
             {
                 // This runs in finally, so it happens even when shrinking or writing throws.
@@ -278,6 +281,8 @@ namespace WebUtils
                     }
                 }
 
+                // The join no longer holds the new links, so the next check builds it again.
+                _dataset.Tables.Remove("Joint");
                 // The button turns back on through the text-changed handler once both boxes hold
                 // text.
                 _btnAddTranslation.Enabled = false;
