@@ -93,8 +93,8 @@ RegexOptions.Multiline | RegexOptions.Compiled);
                 Encoding enc = EncodingEx.GetFileEncoding(fileName, null);
 
                 string sText;
-                // The first read trusts the byte order mark; the detected encoding is only used
-                // when this read yields no fragments.
+                // The first read trusts the byte order mark, else UTF-8; the detected encoding is
+                // used when this read yields no fragments or bytes that are not UTF-8 (U+FFFD).
                 using (StreamReader file = new StreamReader(fileName, true))
                 {
                     sText = file.ReadToEnd();
@@ -109,7 +109,7 @@ RegexOptions.Multiline | RegexOptions.Compiled);
 
                 // GetSplitedText returns null when it fails, so lst.Count throws here and the
                 // error is rewrapped by the catch below.
-                if ((lst.Count <= 0) && (enc != encoding))
+                if ((lst.Count <= 0 || sText.IndexOf('\uFFFD') >= 0) && (enc != encoding))
                 {
                     using (StreamReader file = new StreamReader(fileName, enc))
                     {

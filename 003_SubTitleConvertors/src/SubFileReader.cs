@@ -77,7 +77,7 @@ RegexOptions.Multiline | RegexOptions.Compiled);
 
                 // GetSplitedText returns null on failure, which throws here and is rewrapped by
                 // the catch below.
-                if ((lst.Count <= 0) && (enc != encoding))
+                if ((lst.Count <= 0 || sText.IndexOf('\uFFFD') >= 0) && (enc != encoding))
                 {
                     using (StreamReader file = new StreamReader(fileName, enc))
                     {
