@@ -2,7 +2,7 @@
 """Stand-in for the translator services (not the real service): the token endpoint, the SOAP
 LanguageService (Translate, TranslateArray, GetLanguagesForTranslate, GetLanguageNames) and the
 Detect call, on 127.0.0.1. Its "translation" is a word lookup in a glossary file; unknown words
-pass through. Tokens it did not issue get a sender fault.
+pass through. Tokens it did not issue get a sender fault, a language it does not know a server fault.
 
 Usage: python3 translator_standin.py [port] [glossary]   (defaults: 18731, glossary.txt beside it)
 Paths: POST /token, POST /soap, GET /Detect?text=...
@@ -115,6 +115,10 @@ class Handler(BaseHTTPRequestHandler):
         def text(n):
             e = args.get(n)
             return e.text if e is not None and e.text is not None else ''
+        if name in ('Translate', 'TranslateArray'):
+            for code in (text('from'), text('to')):
+                if code and code not in NAMES and not any(code in pair for pair in glossary):
+                    return self.fault('s:Server', "'%s' is not a supported language" % code)
         if name == 'Translate':
             result = '<TranslateResult>%s</TranslateResult>' % escape(translate(text('text'), text('from'), text('to')))
         elif name == 'TranslateArray':

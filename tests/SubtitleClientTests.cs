@@ -132,6 +132,15 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(folder, "deep", "deep.avi")));
             Assert.True(File.Exists(Path.Combine(folder, "deep", "deep.srt")));
             Assert.Equal("mine", File.ReadAllText(Path.Combine(folder, "top.srt")));
+            // an existing subtitle is kept unless -f is given
+            string top = Path.Combine(folder, "top.avi");
+            Assert.Equal(1, Download(top, "en").Result);
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(folder, "top.srt")));
+            Assert.Contains("Hello top.avi", File.ReadAllText(Path.Combine(folder, "top.en.srt")));
+            Assert.Equal(1, Download(top, "en", "-f").Result);
+            Assert.Contains("Hello top.avi", File.ReadAllText(Path.Combine(folder, "top.srt")));
+            // a language that maps to no code asks for none
+            Assert.Equal("No subtitles were found", Download(top, "xx").Error.Message);
         }
     }
 }

@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.ServiceModel;
+using System.Threading.Tasks;
 using System.Xml;
 using WebUtils;
 using Xunit;
@@ -18,6 +21,17 @@ namespace Tests
         {
             Assert.Equal("Hola mundo", TranslatorBase.CreateProvider(null, TranslatorProvider.Bing, "en", "es").Translate("Hello world"));
             Assert.Equal("Bonjour monde", TranslatorBase.CreateProvider(null, TranslatorProvider.Auto, "en", "fr").Translate("Hello world"));
+        }
+
+        [Fact]
+        public void AServerFaultComesBackAtOnce()
+        {
+            var translator = (BingTranslator)TranslatorBase.CreateProvider(null, TranslatorProvider.Bing, "en", "es");
+            foreach (Action call in new Action[] { () => translator.Translate("hello", "en", "xx"), () => translator.TranslateArray(new[] { "hello" }, "en", "xx") })
+            {
+                var task = Task.Run(call);
+                Assert.IsType<FaultException>(Record.Exception(() => task.Wait(20000)).InnerException);
+            }
         }
 
         [Fact]

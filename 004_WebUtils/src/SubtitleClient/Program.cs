@@ -55,8 +55,8 @@ namespace SubtitleClient
                 {
                     // Contains is a substring test on both sides, so any map entry whose
                     // two-letter code contains the input code matches, and the check on the output
-                    // string keeps a code from being added twice.
-                    if (lang.twoLetter.Contains(langCode) && !two.Contains(lang.twoLetter))
+                    // string keeps a code from being added twice. An empty code matches none.
+                    if (langCode.Length > 0 && lang.twoLetter.Contains(langCode) && !two.Contains(lang.twoLetter))
                     {
                         two += ',' + lang.twoLetter;
                     }
@@ -83,7 +83,7 @@ namespace SubtitleClient
             {
                 foreach (langMap lang in theLangMap)
                 {
-                    if (lang.twoLetter.Contains(langCode) && !three.Contains(lang.threeLetter))
+                    if (langCode.Length > 0 && lang.twoLetter.Contains(langCode) && !three.Contains(lang.threeLetter))
                     {
                         three += ',' + lang.threeLetter;
                     }
@@ -405,9 +405,9 @@ namespace SubtitleClient
             // Cleared so that a file name reported in this run is never left over from an earlier
             // one.
             MovieFile._lastSubtitleFileName = string.Empty;
+            TextWriterTraceListener textTraceListener = new TextWriterTraceListener(Console.Out);
             try
             {
-                TextWriterTraceListener textTraceListener = new TextWriterTraceListener(Console.Out);
                 Trace.Listeners.Add(textTraceListener);
 
 
@@ -470,29 +470,30 @@ namespace SubtitleClient
                     argll.Remove("-sub");
                     argll.Remove("-d:" + destination);
 
-                    // The first two arguments may come in either order: whichever names an
-                    // existing folder, or failing that an existing file, becomes the input and the
-                    // other the language list. A folder is preferred over a file. If neither
-                    // exists the input stays empty and the search throws its not-found error.
-                    if (Directory.Exists(args[1]))
+                    // The first two arguments left after the switches may come in either order:
+                    // whichever names an existing folder, or failing that an existing file, becomes
+                    // the input and the other the language list. A folder is preferred over a file.
+                    // If neither exists the input stays empty and the search throws its not-found
+                    // error.
+                    if (Directory.Exists(argll[1]))
                     {
-                        inputFile = args[1];
-                        preselect = args[0];
+                        inputFile = argll[1];
+                        preselect = argll[0];
                     }
-                    else if (Directory.Exists(args[0]))
+                    else if (Directory.Exists(argll[0]))
                     {
-                        inputFile = args[0];
-                        preselect = args[1];
+                        inputFile = argll[0];
+                        preselect = argll[1];
                     }
-                    else if (File.Exists(args[1]))
+                    else if (File.Exists(argll[1]))
                     {
-                        inputFile = args[1];
-                        preselect = args[0];
+                        inputFile = argll[1];
+                        preselect = argll[0];
                     }
-                    else if (File.Exists(args[0]))
+                    else if (File.Exists(argll[0]))
                     {
-                        inputFile = args[0];
-                        preselect = args[1];
+                        inputFile = argll[0];
+                        preselect = argll[1];
                     }
 
 
@@ -504,7 +505,7 @@ namespace SubtitleClient
                     else
                     {
                         FindSubtitles(
-                            inputFile, destination, ToTwoLetterCodes(preselect), true,
+                            inputFile, destination, ToTwoLetterCodes(preselect), forceOverwrite,
                             removeSource, replaceOld, exactFileNamesOnly, newFolder, includeSubFolder, keepExisting, exactFileNamesOnly,
                             worker, e);
 
@@ -519,6 +520,10 @@ namespace SubtitleClient
                 worker.ReportProgress(CRITICAL, string.Format(ErrorText(2), ex.GetType().ToString(), ex.Message, ex.StackTrace));
 
                 throw;
+            }
+            finally
+            {
+                Trace.Listeners.Remove(textTraceListener);
             }
 
         }

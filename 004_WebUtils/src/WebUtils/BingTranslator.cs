@@ -406,7 +406,7 @@ namespace WebUtils
 						Console.WriteLine("Result:");
 						for (int i = 0; i < resp.Length; i++)
 						{
-							Console.WriteLine("{0} --> {1}{1}", strTextArray[i], Environment.NewLine, resp[i].TranslatedText, Environment.NewLine);
+							Console.WriteLine("{0} --> {2}{1}", strTextArray[i], Environment.NewLine, resp[i].TranslatedText, Environment.NewLine);
 						}
 						return resp.Select(GetTranslatedText).ToArray();
 					}
@@ -426,6 +426,10 @@ namespace WebUtils
 							{
 								throw;
 							}
+						}
+						else
+						{
+							throw;
 						}
 					}
 					catch (Exception)
@@ -499,6 +503,10 @@ namespace WebUtils
 							{
 								throw;
 							}
+						}
+						else
+						{
+							throw;
 						}
 					}
 					catch (Exception)
@@ -657,7 +665,7 @@ namespace WebUtils
 			}
 			else
 			{
-				data = string.Format("from={0}&to={1}&text={2}", FromLang, ToLang, _inputText);
+				data = string.Format("from={0}&to={1}&text={2}", FromLang, ToLang, TranslatorBase.UrlEncoder.Encode(_inputText));
 			}
 
 			return data;
@@ -669,7 +677,8 @@ namespace WebUtils
 			if (_bUseGoogleApi)
 			{
 				GoogleResult res = ParseGoogleResult(Content);
-				res.sentences.ForEach(AppendSentence);
+				if (res != null)
+					res.sentences.ForEach(AppendSentence);
 
 				if (Content.Contains("ORIG"))
 				{
@@ -683,8 +692,8 @@ namespace WebUtils
 			else
 			{
 				// Lazy match between "TranslatedText":" and the next "}, so each translated
-				// segment is matched separately.
-				Regex _regex = new Regex(@"(?<=(""TranslatedText"":"")).*?(?=(""}))", RegexOptions.Multiline | RegexOptions.Compiled);
+				// segment is matched separately, as group arg1.
+				Regex _regex = new Regex(@"(?<=(""TranslatedText"":""))(?<arg1>.*?)(?=(""}))", RegexOptions.Multiline | RegexOptions.Compiled);
 				MatchCollection mc = _regex.Matches(Content);
 
 				StringParser oStringParser = new StringParser(Content);

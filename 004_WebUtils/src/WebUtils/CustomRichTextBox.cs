@@ -61,12 +61,23 @@ namespace WebUtils
         }
 
         /// <summary>
-        /// The brush is released only from the finalizer; the font and string format are never
-        /// disposed here.
+        /// The brush, the font and the string format are released with the control; the brush
+        /// otherwise from the finalizer.
         /// </summary>
         ~CustomRichTextBox()
         {
             _watermarkBrush.Dispose();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _watermarkBrush.Dispose();
+                _font.Dispose();
+                _stringFormat.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnSelectionChanged(EventArgs e)
@@ -166,6 +177,7 @@ namespace WebUtils
                 stringFormat.Alignment = StringAlignment.Center;
                 // draw the string in the bottom half of the control
                 graphics.DrawString(FindUIMisc().ToLanguage + " Ready to Translate.", _font, _watermarkBrush, new RectangleF(new Point(this.ClientRectangle.X, this.ClientRectangle.Y + (this.ClientRectangle.Height / 2)), new SizeF(this.ClientRectangle.Width, this.ClientRectangle.Height / 2)), stringFormat);
+                stringFormat.Dispose();
             }
             finally
             {

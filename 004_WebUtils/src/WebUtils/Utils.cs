@@ -66,8 +66,8 @@ namespace WebUtils
                     onlineVersion = float.Parse(_strVersion, NumberStyles.Float, CultureInfo.InvariantCulture);
                     _assembly = Assembly.GetEntryAssembly();
                     Version _version = _assembly.GetName().Version;
-                    var _currentVersion = float.Parse(String.Format("{0}.{1}", _version.Major, _version.Minor), NumberStyles.Float, CultureInfo.InvariantCulture);
-                    _bool = _currentVersion < onlineVersion;
+                    var _currentVersion = new Version(_version.Major, _version.Minor);
+                    _bool = _currentVersion < new Version(_strVersion);
                     if (_bool)
                     {
                         // Group 1 is the text between two &quot; entities. It must be followed,
