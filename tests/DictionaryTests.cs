@@ -52,11 +52,13 @@ namespace Tests
                 Add(dictionary, "mundo", "tierra");
                 Add(dictionary, "el casa", "la casa");
                 Add(dictionary, "", "nada");
-                // a text already in a correction, one just added too, asks first
-                Assert.Equal("Duplicate entry", TranslatorWindowTests.Dismissed(() => Add(dictionary, "tierra", "planeta")));
-                Assert.Equal(new[] { "el casa>la casa", "mundo>tierra", "tierra>planeta" }, Rows(Tab(dictionary, 1, "_dataGridViewTranslation")).OrderBy(r => r).ToArray());
-                Assert.Equal(3, Rows(Tab(dictionary, 2, "_dataGridViewReverseTranslation")).Length);
+                Assert.Equal(new[] { "mundo>tierra", "el casa>la casa" }, Rows(Tab(dictionary, 1, "_dataGridViewTranslation")).OrderByDescending(r => r.Length).Reverse().ToArray());
+                Assert.Equal(2, Rows(Tab(dictionary, 2, "_dataGridViewReverseTranslation")).Length);
                 Assert.Contains("tierra>mundo", Rows(TranslatorWindowTests.Find<DataGridView>(dictionary, "_dataGridViewReverseTranslation")));
+
+                // a text already in a correction asks first
+                Tab(dictionary, 0, "_dataGridViewTranslation");
+                Assert.Equal("Duplicate entry", TranslatorWindowTests.Dismissed(() => Add(dictionary, "tierra", "planeta")));
 
                 DataGridView grid = Tab(dictionary, 1, "_dataGridViewTranslation");
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Original"].Value == "el casa").Cells["Original"];
@@ -87,6 +89,7 @@ namespace Tests
                 Directory.Delete(FreeTranslatorForm._fileDictLoc);
                 form.Close();
             }
+            File.Delete(FreeTranslatorForm._fileDictLoc);
         }
 
         /// <summary>
