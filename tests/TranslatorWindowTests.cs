@@ -160,7 +160,7 @@ namespace Tests
         [Fact]
         public void AccuracyOfALongSubtitleComesFragmentByFragment()
         {
-            var srt = new System.Text.StringBuilder();
+            var srt = new StringBuilder();
             for (int i = 0; i < 1500; i++)
                 srt.AppendFormat("{0}\r\n00:{1:00}:{2:00},000 --> 00:{1:00}:{2:00},500\r\n{3}\r\n\r\n", i + 1, i / 60 + 1, i % 60, i % 2 == 0 ? "Hello world" : "Hi world");
             using (var form = Open(TempFile.Write(srt.ToString(), ".srt")))
