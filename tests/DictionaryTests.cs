@@ -20,7 +20,7 @@ namespace Tests
 
         static DataGridView Tab(Form dictionary, int index, string grid)
         {
-            TranslatorWindowTests.Find<TabControl>(dictionary, "_tabPageTranslation").SelectedIndex = index;
+            TranslatorWindowTests.Find<TabControl>(dictionary, "_tabControl").SelectedIndex = index;
             Application.DoEvents();
             return TranslatorWindowTests.Find<DataGridView>(dictionary, grid);
         }

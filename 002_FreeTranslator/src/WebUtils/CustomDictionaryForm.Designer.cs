@@ -6,13 +6,13 @@ namespace WebUtils {
     public partial class CustomDictionaryForm : Form {
     	
     	private IContainer components = null;
-    	private TabControl _tabPageTranslation;
+    	private TabControl _tabControl;
     	private TabPage _addEntryTabPage;
     	private TabPage _translationTabPage;
     	private TabPage _reverseTranslationTabPage;
     	private CheckBox _ckbAddReverse;
     	private DataGridView dataGridView1;
-    	private DataGridView _tabPageReverseTranslation;
+    	private DataGridView dataGridView2;
     	private DataGridView _dataGridViewTranslation;
     	private DataGridView _dataGridViewReverseTranslation;
     	private Button _btnAddTranslation;
@@ -35,7 +35,7 @@ namespace WebUtils {
     	
     	private void InitializeComponent() {
     		ComponentResourceManager resources=new ComponentResourceManager(typeof(CustomDictionaryForm));
-    		this._tabPageTranslation=new TabControl();
+    		this._tabControl=new TabControl();
     		this._addEntryTabPage=new TabPage();
     		this._ckbAddReverse=new CheckBox();
     		this._btnAddTranslation=new Button();
@@ -51,29 +51,29 @@ namespace WebUtils {
     		this._reverseTranslationTabPage=new TabPage();
     		this._btnDelete2=new Button();
     		this._dataGridViewReverseTranslation=new DataGridView();
-    		this._tabPageReverseTranslation=new DataGridView();
-    		this._tabPageTranslation.SuspendLayout();
+    		this.dataGridView2=new DataGridView();
+    		this._tabControl.SuspendLayout();
     		this._addEntryTabPage.SuspendLayout();
     		this._translationTabPage.SuspendLayout();
     		((ISupportInitialize)(this._dataGridViewTranslation)).BeginInit();
     		((ISupportInitialize)(this.dataGridView1)).BeginInit();
     		this._reverseTranslationTabPage.SuspendLayout();
     		((ISupportInitialize)(this._dataGridViewReverseTranslation)).BeginInit();
-    		((ISupportInitialize)(this._tabPageReverseTranslation)).BeginInit();
+    		((ISupportInitialize)(this.dataGridView2)).BeginInit();
     		this.SuspendLayout();
     		// 
-    		// _tabPageTranslation
+    		// _tabControl
     		// 
-    		this._tabPageTranslation.Controls.Add(this._addEntryTabPage);
-    		this._tabPageTranslation.Controls.Add(this._translationTabPage);
-    		this._tabPageTranslation.Controls.Add(this._reverseTranslationTabPage);
-    		this._tabPageTranslation.Dock=DockStyle.Fill;
-    		this._tabPageTranslation.Location=new System.Drawing.Point(0, 0);
-    		this._tabPageTranslation.Name="_tabPageTranslation";
-    		this._tabPageTranslation.SelectedIndex=0;
-    		this._tabPageTranslation.Size=new System.Drawing.Size(398, 265);
-    		this._tabPageTranslation.TabIndex=0;
-    		this._tabPageTranslation.Selected+=new TabControlEventHandler(this.tabControl1_Selected);
+    		this._tabControl.Controls.Add(this._addEntryTabPage);
+    		this._tabControl.Controls.Add(this._translationTabPage);
+    		this._tabControl.Controls.Add(this._reverseTranslationTabPage);
+    		this._tabControl.Dock=DockStyle.Fill;
+    		this._tabControl.Location=new System.Drawing.Point(0, 0);
+    		this._tabControl.Name="_tabControl";
+    		this._tabControl.SelectedIndex=0;
+    		this._tabControl.Size=new System.Drawing.Size(398, 265);
+    		this._tabControl.TabIndex=0;
+    		this._tabControl.Selected+=new TabControlEventHandler(this.tabControl1_Selected);
     		// 
     		// _addEntryTabPage
     		// 
@@ -213,7 +213,7 @@ namespace WebUtils {
     		// 
     		this._reverseTranslationTabPage.Controls.Add(this._btnDelete2);
     		this._reverseTranslationTabPage.Controls.Add(this._dataGridViewReverseTranslation);
-    		this._reverseTranslationTabPage.Controls.Add(this._tabPageReverseTranslation);
+    		this._reverseTranslationTabPage.Controls.Add(this.dataGridView2);
     		this._reverseTranslationTabPage.Location=new System.Drawing.Point(4, 22);
     		this._reverseTranslationTabPage.Name="_reverseTranslationTabPage";
     		this._reverseTranslationTabPage.Padding=new Padding(3);
@@ -249,27 +249,27 @@ namespace WebUtils {
     		this._dataGridViewReverseTranslation.TabIndex=1;
     		this._dataGridViewReverseTranslation.UserDeletingRow+=new DataGridViewRowCancelEventHandler(this.UserDeletingRow);
     		// 
-    		// _tabPageReverseTranslation
+    		// dataGridView2
     		// 
-    		this._tabPageReverseTranslation.ColumnHeadersHeightSizeMode=DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-    		this._tabPageReverseTranslation.Dock=DockStyle.Fill;
-    		this._tabPageReverseTranslation.Location=new System.Drawing.Point(3, 3);
-    		this._tabPageReverseTranslation.Name="_tabPageReverseTranslation";
-    		this._tabPageReverseTranslation.Size=new System.Drawing.Size(384, 233);
-    		this._tabPageReverseTranslation.TabIndex=0;
+    		this.dataGridView2.ColumnHeadersHeightSizeMode=DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+    		this.dataGridView2.Dock=DockStyle.Fill;
+    		this.dataGridView2.Location=new System.Drawing.Point(3, 3);
+    		this.dataGridView2.Name="dataGridView2";
+    		this.dataGridView2.Size=new System.Drawing.Size(384, 233);
+    		this.dataGridView2.TabIndex=0;
     		// 
     		// CustomDictionaryForm
     		// 
     		this.AutoScaleDimensions=new System.Drawing.SizeF(6F, 13F);
     		this.AutoScaleMode=AutoScaleMode.Font;
     		this.ClientSize=new System.Drawing.Size(398, 265);
-    		this.Controls.Add(this._tabPageTranslation);
+    		this.Controls.Add(this._tabControl);
     		this.Icon=((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
     		this.Name="CustomDictionaryForm";
     		this.ShowInTaskbar=false;
     		this.Text="CustomDictionaryForm";
     		this.Activated+=new EventHandler(this.CustomDictionaryForm_Activated);
-    		this._tabPageTranslation.ResumeLayout(false);
+    		this._tabControl.ResumeLayout(false);
     		this._addEntryTabPage.ResumeLayout(false);
     		this._addEntryTabPage.PerformLayout();
     		this._translationTabPage.ResumeLayout(false);
@@ -277,7 +277,7 @@ namespace WebUtils {
     		((ISupportInitialize)(this.dataGridView1)).EndInit();
     		this._reverseTranslationTabPage.ResumeLayout(false);
     		((ISupportInitialize)(this._dataGridViewReverseTranslation)).EndInit();
-    		((ISupportInitialize)(this._tabPageReverseTranslation)).EndInit();
+    		((ISupportInitialize)(this.dataGridView2)).EndInit();
     		this.ResumeLayout(false);
     	}
     }
