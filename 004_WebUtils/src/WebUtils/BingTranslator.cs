@@ -166,8 +166,7 @@ namespace WebUtils
 		private static string DetectLanguage(string _authToken, string _inputStr)
 		{
 			Console.WriteLine("Time: {0} \n" + _inputStr);
-			string inputStr = _inputStr;
-			var url = WebLanguageUtils.Properties.Settings.Default.detectUrl + "?&text=" + HttpUtility.UrlEncode(inputStr);
+			var url = WebLanguageUtils.Properties.Settings.Default.detectUrl + "?&text=" + HttpUtility.UrlEncode(_inputStr);
 			var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
 			httpWebRequest.Headers.Add("Authorization", _authToken);
 
@@ -177,7 +176,7 @@ namespace WebUtils
 				response = httpWebRequest.GetResponse();
 				using (Stream stream = response.GetResponseStream())
 				{
-					DataContractSerializer dcs = new DataContractSerializer(Type.GetType("System.String"));
+					DataContractSerializer dcs = new DataContractSerializer(typeof(string));
 					string languageString = (string)dcs.ReadObject(stream);
 					Console.WriteLine(String.Format("Language detected: {0}", languageString));
 					return languageString;
@@ -755,8 +754,7 @@ namespace WebUtils
 			do
 			{
 				strText = StringParser.GetPagedText(phrase, (int)(rate * i), 0, out lastPos, null);
-				var newGetContent = StringParser.DecodeText(strText, null);
-				strText = newGetContent;
+				strText = StringParser.DecodeText(strText, null);
 				rate = rate * 500 / strText.Length;
 			} while (strText.Length > 500);
 
@@ -780,8 +778,7 @@ namespace WebUtils
 				languageString = CallService(() => DetectLanguage(authToken, strText));
 				isReliable = (string.IsNullOrWhiteSpace(languageString) == false);
 				confidence = isReliable ? 1.0 : 0.0;
-				string langString = Translator.MapLanguageCode(languageString);
-				return langString;
+				return Translator.MapLanguageCode(languageString);
 			}
 			catch (WebException e)
 			{

@@ -62,10 +62,6 @@ namespace WebUtils
             // fill the first row with 0..m.
             while (j <= m) le[0, j] = j++;
 
-            #region
-            var local_le = le;
-            #endregion
-
             for (UInt16 x = 1; x <= n; x++)
             {
                 for (UInt16 y = 1; y <= m; y++)
@@ -78,7 +74,7 @@ namespace WebUtils
                     // Each cell takes the cheapest of deleting s[x-1], inserting t[y-1], or
                     // substituting one for the other (free when they match). For example, "kitten"
                     // against "sitting" ends at 3.
-                    local_le[x, y] = min(min((UInt16)(local_le[x - 1, y] + 1), (UInt16)(local_le[x, y - 1] + 1)), (UInt16)(local_le[x - 1, y - 1] + cost));
+                    le[x, y] = min(min((UInt16)(le[x - 1, y] + 1), (UInt16)(le[x, y - 1] + 1)), (UInt16)(le[x - 1, y - 1] + cost));
                 }
             }
 
